@@ -1,0 +1,7 @@
+namespace DentedPixel{
+	/// <summary>
+	/// Declares no members or state.
+	/// </summary>
+	public class LeanDummy{
+	}
+}
