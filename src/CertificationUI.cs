@@ -44,7 +44,10 @@ public class CertificationUI : MonoBehaviour
             tips.gameObject.SetActive(true);
             return;
         }
-
+        JSONObject json = new JSONObject();
+        json.AddField("name", nameInput.text);
+        json.AddField("id_card", numInput.text);
+        MySentManager.GetInstance().PostRequest("user/realName", json, VerifySuccess, VerifyFail);
     }
     void VerifyFail(string obj) { 
     

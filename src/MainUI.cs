@@ -169,6 +169,7 @@ public class MainUI : MonoBehaviour {
     /// </summary>
     private void OnClickSmallVideoBtn()
     {
+        InformationManager.OpenInformation();
     }
 
     /// <summary>
@@ -176,6 +177,8 @@ public class MainUI : MonoBehaviour {
     /// </summary>
     private void OnClickNewsBtn()
     {
+        if (AndroidBX_AwardData.FristNewGetAward == 0) EventBus.GetInstance().Emit("--show-news-guide--");
+        else InformationManager.OpenInformation();
     }
 
     //继续游戏

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine.Networking;
 using System.Runtime.InteropServices;
 using WindFall;
-using EnumClass;
+using static EnumClass;
 
 public class MySentManager:MonoBehaviour {
 
