@@ -23,7 +23,7 @@ namespace Example
             ("AccelerateTipsUI", typeof(AccelerateTipsUI), false), ("PrivacyPolicyUI", typeof(PrivacyPolicyUI), false),
             ("UserAgreementUI", typeof(UserAgreementUI), false), ("WithdrawalsRecordUI", null, false), ("WindFallUI", typeof(WindFallUI), false),
             ("TipUI", typeof(TipUI), false), ("NewsGuideUI", typeof(NewsGuideUI), false), ("SuperHBUI", typeof(SuperHBPage), false),
-            ("HelpUI", typeof(HelpUI), true),
+            ("HelpUI", typeof(HelpUI), true), ("LoginUI", typeof(LoginUI), false),
         };
 
         /// <summary>Builds the scene and activates it: every Awake runs now, the Starts on the first frame.</summary>
@@ -49,8 +49,12 @@ namespace Example
             Child(loading, "bar").AddComponent<Scrollbar>().size = 0;
             Child(loading, "versionText").AddComponent<Text>();
             WireMainUI(canvas.transform.Find("MainUI").GetComponent<MainUI>());
+            var update = canvas.transform.Find("UpdateVersionUI").GetComponent<UpdateVersionUI>();
+            update.downText.gameObject.AddComponent<Button>();
+            update.upObj.SetActive(false);
             var help = canvas.transform.Find("HelpUI").GetComponent<HelpUI>();
             foreach (var go in new[] { help.hand, help.helpInfoGroup, help.shieldBg }) go.SetActive(false);
+            foreach (var info in help.helpInfoPanelArray) info.gameObject.SetActive(false);
 
             var gm = Child(root, "GameManager");
             var ctrl = gm.AddComponent<GameCtrl>();
@@ -95,8 +99,11 @@ namespace Example
             Child(main.turntableBtn.GetComponent<TurntableButton>().turntable, "turntableIn");
             main.redMoneyText.transform.parent.gameObject.AddComponent<ImgIcon>();
             main.goldMoneyText.transform.parent.gameObject.AddComponent<AddMoneyText>();
-            foreach (var f in typeof(MainUI).GetFields().Where(f => f.FieldType == typeof(Button)))
+            foreach (var f in typeof(MainUI).GetFields().Where(f => f.FieldType == typeof(Button) && f.Name != "clickToReceiveBtn"))
                 ((Button)f.GetValue(main)).gameObject.AddComponent<ButtonClickInterval>();
+            // three bubbles, as SetBubbleTime's next countdown (cur_bubble_count + 2) expects
+            foreach (var extra in main.bubbleArr.Skip(3)) UnityEngine.Object.DestroyImmediate(extra.gameObject);
+            main.bubbleArr = main.bubbleArr.Take(3).ToArray();
             foreach (var bubble in main.bubbleArr)
             {
                 bubble.transform.SetParent(main.bubbleParent.transform, false);
@@ -118,7 +125,7 @@ namespace Example
         static GameObject StarPrefab(GameObject prefabs, string colour)
         {
             var go = Prefab(prefabs, char.ToUpper(colour[0]) + colour.Substring(1) + "Star", typeof(Image), typeof(Button));
-            go.tag = colour;
+            go.tag = colour == "yellow" ? "orange" : colour; // the yellow tile's tag, as EffectsManager names it
             var star = go.AddComponent<Star>();
             Set(star, "image", go.GetComponent<Image>());
             Set(star, "btn", go.GetComponent<Button>());

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 音效管理: the scene's audio object; the instance is set in Awake. Each sound plays with
-/// PlayOneShot on the one AudioSource. A missing clip is skipped.
+/// PlayOneShot on the one AudioSource.
 /// </summary>
 public class AudioCtrl : MonoBehaviour
 {
@@ -15,13 +15,8 @@ public class AudioCtrl : MonoBehaviour
     public AudioClip clearClip;     // 消除
     public AudioClip winClip;       // 过关
 
-    /// <summary>The scene's AudioCtrl; when none has woken yet, one is made on its own object.</summary>
     public static AudioCtrl GetInstance()
     {
-        if (_instance == null)
-        {
-            new GameObject("AudioCtrl").AddComponent<AudioCtrl>();
-        }
         return _instance;
     }
 

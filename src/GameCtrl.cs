@@ -494,10 +494,10 @@ public class GameCtrl : MonoBehaviour
     /// </summary>
     public void OpenReceiveUI(string jo, string fake, bool isWatchVideo = false, System.Action action = null, bool isSpecial = true)
     {
-        // Init runs before SetActive, so the panel's OnEnable already sees the new data.
+        // Opened before Init, so Init can close it again when both amounts are zero.
+        receiveCompleteUI.SetActive(true);
         receiveCompleteUI.GetComponent<ReceiveCompleteUI>().Init(jo, fake, isWatchVideo, action, isSpecial);
         Debug.Log("receiveCompleteUI" + true);
-        receiveCompleteUI.SetActive(true);
     }
     /// <summary>
     /// 关闭领取奖励界面

@@ -336,6 +336,14 @@ public class GameManager : MonoBehaviour
 
     private void InitData(bool isHaveEnergyField)
     {
+        // 审核版本: 请求被丢弃, 配置读本地, 体力读本地存储
+        if (isApprove)
+        {
+            EditorInitData();
+            energy = SharedPreUtils.GetInstance().getInt("cur_energy", gameData.config.energy_limit);
+            CloseLoading();
+            return;
+        }
         RequestUtils.GameGetConf("game/getConf", (err) =>
         {
             gameData.config = JsonUtility.FromJson<GameData.Config>(err["conf"].ToString().Replace("\"[", "[").Replace("]\"", "]"));
@@ -379,6 +387,7 @@ public class GameManager : MonoBehaviour
 
                 gameData.finger_tap.Add(reward);
             }
+            AccelerateManager.GetInstance().InitPopupReward(true);
 
             var wheel_term = err["wheel_term"].ToString().Replace("\"", "").Split(',');
             for (int i = 0; i < wheel_term.Length; i++)

@@ -9,6 +9,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 [CollectionDefinition("Engine", DisableParallelization = true)]
 public class EngineCollection { }
 
@@ -23,6 +25,7 @@ public static class Scene
         Port = GameServerHost.Start(0);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + Port + "/");
         Environment.SetEnvironmentVariable("UNITY_HOST_ALIASES", "ads-config.example=127.0.0.1:" + Port);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", "start"));
         Application.logMessageReceived += (text, trace, type) => { lock (Log) Log.Add((type == LogType.Error || type == LogType.Exception ? "[Error] " : "") + text); };
         foreach (var type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
         {
@@ -43,6 +46,7 @@ public static class Scene
         PlayerPrefs.Reload();
         foreach (var (f, value) in statics)
         {
+            if (!f.IsInitOnly && f.FieldType.Assembly == typeof(GameManager).Assembly && !f.FieldType.IsValueType) { f.SetValue(null, null); continue; }
             if (f.GetValue(null) is IList list && !(list is Array) && list != value) { f.SetValue(null, value); continue; }
             if (f.GetValue(null) is IDictionary d && ReferenceEquals(d, value)) { d.Clear(); continue; }
             if (f.GetValue(null) is IList l && !(l is Array) && ReferenceEquals(l, value)) { l.Clear(); continue; }

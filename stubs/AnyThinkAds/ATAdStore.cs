@@ -17,6 +17,8 @@ namespace AnyThinkAds.Api
         public static bool RewardComplete = true;
         /// <summary>Price per placement id; others get a stable price hashed from the id (5.0 .. 104.9).</summary>
         public static readonly Dictionary<string, double> Prices = new Dictionary<string, double>();
+        /// <summary>Network firm per placement id (one of 15, 8, 28, 22); others get one hashed from the id.</summary>
+        public static readonly Dictionary<string, int> Firms = new Dictionary<string, int>();
 
         private static readonly int[] firmIds = { 15, 8, 28, 22 };
         private static readonly string[] firmNames = { "csj", "ylh", "kwad", "baidu" };
@@ -27,9 +29,9 @@ namespace AnyThinkAds.Api
             return Prices.TryGetValue(placementId, out price) ? price : 5 + Hash(placementId) % 1000 / 10.0;
         }
 
-        public static int FirmId(string placementId) { return firmIds[Hash(placementId) / 1000 % 4]; }
+        public static int FirmId(string placementId) { int firm; return Firms.TryGetValue(placementId, out firm) ? firm : firmIds[Hash(placementId) / 1000 % 4]; }
 
-        internal static string FirmName(string placementId) { return firmNames[Hash(placementId) / 1000 % 4]; }
+        internal static string FirmName(string placementId) { return firmNames[Array.IndexOf(firmIds, FirmId(placementId))]; }
 
         /// <summary>Forgets every loaded ad and restores the settings.</summary>
         public static void Reset()
@@ -37,6 +39,7 @@ namespace AnyThinkAds.Api
             FailLoads = false;
             RewardComplete = true;
             Prices.Clear();
+            Firms.Clear();
             ATAdStore.ClearAll();
         }
 

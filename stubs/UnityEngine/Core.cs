@@ -703,7 +703,16 @@ namespace UnityEngine
             foreach (var c in coroutines) if (c.owner == mb) c.done = true;
         }
 
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+
         internal static MethodInfo FindMethod(Type type, string name, int argCount)
+        {
+            if (!methods.TryGetValue((type, name, argCount), out var found))
+                methods[(type, name, argCount)] = found = LookUp(type, name, argCount);
+            return found;
+        }
+
+        static MethodInfo LookUp(Type type, string name, int argCount)
         {
             for (var t = type; t != null; t = t.BaseType)
                 foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
