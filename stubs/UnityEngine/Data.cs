@@ -173,21 +173,7 @@ namespace UnityEngine
         WebGLPlayer = 17,
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2,
-    }
 
-    public enum SystemLanguage
-    {
-        Chinese = 6,
-        English = 10,
-        ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42,
-    }
 
     /// <summary>The running app as the scripts see it: an Android device build.</summary>
     public static class Application
@@ -234,23 +220,12 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static bool isPlaying => true;
         public static bool isFocused => true;
         public static string version => "1.0.0";
         public static string identifier => "com.talnetor.game";
-        public static string productName => "xiaoying";
-        public static string companyName => "talnetor";
-        public static string unityVersion => "2019.4.40f1";
-        public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
 
@@ -265,7 +240,6 @@ namespace UnityEngine
 
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1;
         public const int SystemSetting = -2;
     }
 
@@ -274,10 +248,7 @@ namespace UnityEngine
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 480f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
-        public static Rect safeArea => new Rect(0f, 0f, width, height);
     }
 
     // ---------------------------------------------------------------- Resources, TextAsset, JsonUtility
@@ -558,7 +529,6 @@ namespace UnityEngine
 
         public Texture2D texture { get; }
         public Rect rect { get; }
-        public Rect textureRect => rect;
         /// <summary>In pixels, as in Unity.</summary>
         public Vector2 pivot { get; }
         public float pixelsPerUnit { get; }
@@ -577,9 +547,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; internal set; }
-        public int frequency { get; internal set; } = 44100;
-        public int channels { get; internal set; } = 2;
-        public int samples => (int)(length * frequency);
     }
 
     /// <summary>No sound: plays are logged (Debug.Log) and state is kept.</summary>
@@ -589,11 +556,8 @@ namespace UnityEngine
         float playStarted;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
 
         public bool isPlaying
@@ -645,7 +609,6 @@ namespace UnityEngine
         Color startColorValue = Color.white;
 
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
         public bool isPaused { get; private set; }
 
         /// <summary>The old (obsolete in Unity, still used) start colour; same value as main.startColor.</summary>
@@ -689,7 +652,6 @@ namespace UnityEngine
 
         public float alpha { get => alphaValue; set => alphaValue = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 }

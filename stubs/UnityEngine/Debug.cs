@@ -148,7 +148,6 @@ namespace UnityEngine
 
         public static ILogger unityLogger => s_Logger;
 
-        public static bool isDebugBuild => true;
 
         public static void Log(object message) => s_Logger.Log(LogType.Log, message);
         public static void Log(object message, Object context) => s_Logger.Log(LogType.Log, message, context);

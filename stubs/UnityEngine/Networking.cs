@@ -318,7 +318,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         public enum Result
@@ -353,21 +352,15 @@ namespace UnityEngine.Networking
         public int timeout { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool useHttpContinue { get; set; } = true;
-        public int redirectLimit { get; set; } = 32;
 
         public bool isDone { get; private set; }
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public bool isModifiable => job == null;
 
         public float downloadProgress => isDone ? 1f : job == null ? -1f : job.downloadProgress;
         public float uploadProgress => isDone ? 1f : job == null ? -1f : job.uploadProgress;
-        public ulong downloadedBytes => job == null ? 0UL : (ulong)Interlocked.Read(ref job.downloaded);
-        public ulong uploadedBytes => isDone && uploadHandler?.data != null ? (ulong)uploadHandler.data.Length : 0UL;
 
         public void SetRequestHeader(string name, string value)
         {
@@ -523,7 +516,6 @@ namespace UnityEngine
         public bool isDone => request.isDone;
         public float progress => request.isDone ? 1f : Math.Max(0f, request.downloadProgress);
         public float uploadProgress => request.isDone ? 1f : Math.Max(0f, request.uploadProgress);
-        public int bytesDownloaded => (int)request.downloadedBytes;
 
         /// <summary>null when fine; "404 Not Found" style for HTTP errors; the transport's text otherwise.</summary>
         public string error

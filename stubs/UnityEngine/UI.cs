@@ -9,14 +9,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum TextAnchor
-    {
-        UpperLeft = 0, UpperCenter = 1, UpperRight = 2,
-        MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5,
-        LowerLeft = 6, LowerCenter = 7, LowerRight = 8,
-    }
 
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 }
 
 namespace UnityEngine.Events
@@ -43,8 +36,6 @@ namespace UnityEngine.Events
             if (i >= 0) calls.RemoveAt(i);
         }
 
-        /// <summary>Stand-in extra: the number of listeners added from scripts.</summary>
-        public int listenerCount => calls.Count;
     }
 
     public class UnityEvent : UnityEventBase
@@ -87,8 +78,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -101,7 +90,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { }
         public bool used { get; private set; }
         public void Use() { used = true; }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
@@ -112,13 +100,8 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; } = 1;
-        public float clickTime { get; set; }
         public InputButton button { get; set; }
         public int pointerId { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
     }
 
     public class EventSystem : UIBehaviour
@@ -135,7 +118,6 @@ namespace UnityEngine.EventSystems
         public EventSystem() { if (currentValue == null) currentValue = this; }
 
         public GameObject currentSelectedGameObject { get; private set; }
-        public bool alreadySelecting => false;
 
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
@@ -154,7 +136,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
         public string name { get; }
         public int buildIndex { get; }
-        public bool isLoaded => true;
         public bool IsValid() => true;
     }
 
@@ -163,8 +144,6 @@ namespace UnityEngine.SceneManagement
     {
         static Scene active = new Scene("Game", 0);
 
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 1;
 
         public static Scene GetActiveScene() => active;
 
@@ -220,7 +199,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
@@ -229,11 +207,6 @@ namespace UnityEngine.UI
 
         public virtual string text { get => textValue; set => textValue = value ?? ""; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public float lineSpacing { get; set; } = 1f;
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
 
         /// <summary>An estimate (no fonts here): full-width characters are fontSize wide, others half; the widest line.</summary>
         public float preferredWidth
@@ -251,7 +224,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public float preferredHeight => StripTags(textValue).Split('\n').Length * fontSize * lineSpacing * 1.15f;
 
         static string StripTags(string s)
         {
@@ -263,10 +235,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-        public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
-        public enum OriginHorizontal { Left = 0, Right = 1 }
-        public enum OriginVertical { Bottom = 0, Top = 1 }
-        public enum Origin360 { Bottom = 0, Right = 1, Top = 2, Left = 3 }
 
         float fillAmountValue = 1f;
 
@@ -274,22 +242,12 @@ namespace UnityEngine.UI
         public Sprite overrideSprite { get => overrideValue != null ? overrideValue : sprite; set => overrideValue = value; }
         Sprite overrideValue;
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public float fillAmount { get => fillAmountValue; set => fillAmountValue = Mathf.Clamp01(value); }
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
-        public bool fillCenter { get; set; } = true;
-        public bool preserveAspect { get; set; }
 
         /// <summary>No layout here: does nothing.</summary>
         public void SetNativeSize() { }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-    }
 
     // ---------------------------------------------------------------- selectables
 
@@ -298,7 +256,6 @@ namespace UnityEngine.UI
         bool interactableValue = true;
 
         public bool interactable { get => interactableValue; set => interactableValue = value; }
-        public Graphic targetGraphic { get; set; }
 
         /// <summary>Interactable itself and not blocked by a CanvasGroup above it.</summary>
         public virtual bool IsInteractable()
@@ -347,7 +304,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff { get; set; }
     }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
@@ -359,8 +315,6 @@ namespace UnityEngine.UI
         ToggleEvent onValueChangedValue = new ToggleEvent();
 
         public ToggleEvent onValueChanged { get => onValueChangedValue; set => onValueChangedValue = value; }
-        public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
-        public Graphic graphic { get; set; }
         public ToggleGroup group { get; set; }
 
         /// <summary>Setting a new value runs onValueChanged.</summary>
@@ -398,7 +352,6 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public enum ContentType { Standard = 0, Autocorrected = 1, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, Name = 5, EmailAddress = 6, Password = 7, Pin = 8, Custom = 9 }
-        public enum LineType { SingleLine = 0, MultiLineSubmit = 1, MultiLineNewline = 2 }
         public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
         public class EndEditEvent : UnityEvent<string> { }
@@ -411,10 +364,8 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get => onEndEditValue; set => onEndEditValue = value; }
         public int characterLimit { get; set; }
         public ContentType contentType { get; set; }
-        public LineType lineType { get; set; }
         public Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused => false;
 
         /// <summary>Setting a new value (cut to characterLimit) runs onValueChanged.</summary>
@@ -495,7 +446,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get => onValueChangedValue; set => onValueChangedValue = value; }
         public Direction direction { get; set; }
-        public RectTransform fillRect { get; set; }
         public RectTransform handleRect { get; set; }
         public bool wholeNumbers { get; set; }
 
@@ -527,26 +477,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
-    {
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
-        ScrollRectEvent onValueChangedValue = new ScrollRectEvent();
-
-        public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; } = 1f;
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
-        public ScrollRectEvent onValueChanged { get => onValueChangedValue; set => onValueChangedValue = value; }
-        public void StopMovement() { }
-    }
 
     // ---------------------------------------------------------------- layout (no layout engine)
 
@@ -558,7 +488,6 @@ namespace UnityEngine.UI
         public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }
 
         public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
 
         /// <summary>No layout here: does nothing.</summary>
         public virtual void SetLayoutHorizontal() { }

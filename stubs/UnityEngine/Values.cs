@@ -332,11 +332,7 @@ namespace UnityEngine
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public float this[int index]
         {
@@ -398,69 +394,6 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 
-    /// <summary>Parses and writes HTML colour strings ("#RRGGBB", "#RRGGBBAA", "#RGB", "#RGBA", named colours).</summary>
-    public static class ColorUtility
-    {
-        public static bool TryParseHtmlString(string htmlString, out Color color)
-        {
-            color = new Color(1f, 1f, 1f, 1f);
-            if (string.IsNullOrEmpty(htmlString)) return false;
-            string s = htmlString.Trim();
-            if (!s.StartsWith("#"))
-            {
-                switch (s.ToLowerInvariant())
-                {
-                    case "red": color = Color.red; return true;
-                    case "cyan": color = Color.cyan; return true;
-                    case "blue": color = Color.blue; return true;
-                    case "darkblue": color = new Color32(0, 0, 160, 255); return true;
-                    case "lightblue": color = new Color32(173, 216, 230, 255); return true;
-                    case "purple": color = new Color32(128, 0, 128, 255); return true;
-                    case "yellow": color = new Color32(255, 255, 0, 255); return true;
-                    case "lime": color = new Color32(0, 255, 0, 255); return true;
-                    case "fuchsia": case "magenta": color = Color.magenta; return true;
-                    case "white": color = Color.white; return true;
-                    case "silver": color = new Color32(192, 192, 192, 255); return true;
-                    case "grey": case "gray": color = new Color32(128, 128, 128, 255); return true;
-                    case "black": color = Color.black; return true;
-                    case "orange": color = new Color32(255, 165, 0, 255); return true;
-                    case "brown": color = new Color32(165, 42, 42, 255); return true;
-                    case "maroon": color = new Color32(128, 0, 0, 255); return true;
-                    case "green": color = new Color32(0, 128, 0, 255); return true;
-                    case "olive": color = new Color32(128, 128, 0, 255); return true;
-                    case "navy": color = new Color32(0, 0, 128, 255); return true;
-                    case "teal": color = new Color32(0, 128, 128, 255); return true;
-                    case "aqua": color = Color.cyan; return true;
-                    default: return false;
-                }
-            }
-            string hex = s.Substring(1);
-            foreach (char ch in hex)
-                if (!Uri.IsHexDigit(ch)) return false;
-            byte P(string part) => (byte)int.Parse(part, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-            byte P1(char c) => (byte)(int.Parse(c.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture) * 17);
-            switch (hex.Length)
-            {
-                case 3: color = new Color32(P1(hex[0]), P1(hex[1]), P1(hex[2]), 255); return true;
-                case 4: color = new Color32(P1(hex[0]), P1(hex[1]), P1(hex[2]), P1(hex[3])); return true;
-                case 6: color = new Color32(P(hex.Substring(0, 2)), P(hex.Substring(2, 2)), P(hex.Substring(4, 2)), 255); return true;
-                case 8: color = new Color32(P(hex.Substring(0, 2)), P(hex.Substring(2, 2)), P(hex.Substring(4, 2)), P(hex.Substring(6, 2))); return true;
-                default: return false;
-            }
-        }
-
-        public static string ToHtmlStringRGB(Color color)
-        {
-            Color32 c = color;
-            return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
-        }
-
-        public static string ToHtmlStringRGBA(Color color)
-        {
-            Color32 c = color;
-            return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
-        }
-    }
 
     public struct Rect : IEquatable<Rect>
     {
@@ -477,7 +410,6 @@ namespace UnityEngine
         public float height { get => m_Height; set => m_Height = value; }
         public Vector2 position { get => new Vector2(m_XMin, m_YMin); set { m_XMin = value.x; m_YMin = value.y; } }
         public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
-        public Vector2 center => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
         public Vector2 min => new Vector2(xMin, yMin);
         public Vector2 max => new Vector2(xMax, yMax);
         public float xMin { get => m_XMin; set { float xm = xMax; m_XMin = value; m_Width = xm - m_XMin; } }
@@ -504,7 +436,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
         public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 1f / Deg2Rad;
