@@ -1,11 +1,11 @@
+// Stands in for com.talnetor.game.baiduzx.BaiduNei, the app's Baidu news feed reader: Load preloads,
+// Show opens the reader, one article is read (counted by DataManager and in the box data file the
+// game reads), and the reader returns through the listener's goHome on a later frame.
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-// Stands in for com.talnetor.game.baiduzx.BaiduNei, the app's Baidu news feed reader: Load preloads,
-// Show opens the reader, one article is read (counted by DataManager and in the box data file the
-// game reads), and the reader returns through the listener's goHome on a later frame.
 namespace AndroidApp
 {
     [UnityEngine.JavaClass("com.talnetor.game.baiduzx.BaiduNei")]

@@ -1,10 +1,10 @@
+// Stands in for com.talnetor.game.baiduzx.DataManager, the news feed's data side in the app:
+// the data model the game hands over, and the count of rewarded reads kept per day
+// (in the app's SharedPreferences, which are PlayerPrefs here).
 using System;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-// Stands in for com.talnetor.game.baiduzx.DataManager, the news feed's data side in the app:
-// the data model the game hands over, and the count of rewarded reads kept per day
-// (in the app's SharedPreferences, which are PlayerPrefs here).
 namespace AndroidApp
 {
     [UnityEngine.JavaClass("com.talnetor.game.baiduzx.DataManager")]

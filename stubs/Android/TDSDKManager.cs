@@ -1,7 +1,7 @@
-using UnityEngine;
-
 // Stands in for com.talnetor.game.TDSDKManager, the app's wrapper of the TalkingData analytics SDK:
 // init and onEvent only log what the SDK would send.
+using UnityEngine;
+
 namespace AndroidApp
 {
     [UnityEngine.JavaClass("com.talnetor.game.TDSDKManager")]

@@ -1,8 +1,8 @@
-using UnityEngine;
-
 // Stands in for com.talnetor.game.tongdunManager, the app's wrapper of the Tongdun anti-fraud SDK:
 // Init collects this device's black box and answers the FMCallback proxy's onEvent on a later frame;
 // GetBlackbox is the SDK's synchronous fallback.
+using UnityEngine;
+
 namespace AndroidApp
 {
     [UnityEngine.JavaClass("com.talnetor.game.tongdunManager")]

@@ -1,11 +1,11 @@
+// Stands in for com.talnetor.game.Unity.UnityBridge, the app's bridge to the game: device fields,
+// placement ids, the server URL, WeChat login through postMessage, apk install and the SNCC reports.
+// The device's own message cipher is not here: getencrypteMsgBody/getdecrypteMsgBody give the body back unchanged.
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-// Stands in for com.talnetor.game.Unity.UnityBridge, the app's bridge to the game: device fields,
-// placement ids, the server URL, WeChat login through postMessage, apk install and the SNCC reports.
-// The device's own message cipher is not here: getencrypteMsgBody/getdecrypteMsgBody give the body back unchanged.
 namespace AndroidApp
 {
     [UnityEngine.JavaClass("com.talnetor.game.Unity.UnityBridge")]
