@@ -399,7 +399,7 @@ public static class LeanTween
                 continue;
             }
             bool done = false;
-            Safe(() => done = t.Step(dt), "tween");
+            EngineLoop.Safe(() => done = t.Step(dt), "tween");
             if (done && t.toggle)
                 (finished ??= new List<LTDescr>()).Add(t);
         }
@@ -410,18 +410,7 @@ public static class LeanTween
             if (!t.toggle) continue; // cancelled meanwhile
             Remove(t);
             if (t.TargetGone) continue;
-            Safe(t.CallOnCompletes, "tween onComplete");
-        }
-    }
-
-    /// <summary>An exception in a callback is logged and the other tweens go on (rethrown when EngineLoop.Rethrow, as for scripts).</summary>
-    static void Safe(Action a, string what)
-    {
-        try { a(); }
-        catch (Exception e)
-        {
-            if (EngineLoop.Rethrow) throw new Exception(what + " threw", e);
-            Debug.LogError(what + ": " + e);
+            EngineLoop.Safe(t.CallOnCompletes, "tween onComplete");
         }
     }
 

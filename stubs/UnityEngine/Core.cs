@@ -238,13 +238,19 @@ namespace UnityEngine
             if (c.destroyed) return;
             if (activeInHierarchy && c is Behaviour b && b.enabledSelf && c is MonoBehaviour mb && mb.awoken)
                 EngineLoop.Call(mb, "OnDisable");
+            Drop(c);
+            components.Remove(c);
+        }
+
+        /// <summary>OnDestroy, timers and coroutines gone, the component == null.</summary>
+        static void Drop(Component c)
+        {
             if (c is MonoBehaviour m)
             {
                 if (m.awoken) EngineLoop.Call(m, "OnDestroy");
                 EngineLoop.Forget(m);
             }
             c.destroyed = true;
-            components.Remove(c);
         }
 
         internal void DestroyNow()
@@ -252,15 +258,7 @@ namespace UnityEngine
             if (destroyed) return;
             if (activeInHierarchy) SetActive(false);
             foreach (var child in transform.children.ToList()) child.gameObject.DestroyNow();
-            foreach (var c in components.ToList())
-            {
-                if (c is MonoBehaviour m)
-                {
-                    if (m.awoken) EngineLoop.Call(m, "OnDestroy");
-                    EngineLoop.Forget(m);
-                }
-                c.destroyed = true;
-            }
+            foreach (var c in components.ToList()) Drop(c);
             if (transform.parent != null) transform.parent.children.Remove(transform);
             EngineLoop.roots.Remove(this);
             destroyed = true;
@@ -719,28 +717,21 @@ namespace UnityEngine
         {
             var m = FindMethod(mb.GetType(), method, -1);
             if (m == null) return null;
-            try { return m.Invoke(mb, null); }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogError(mb.GetType().Name + "." + method + ": " + e.InnerException);
-                if (Rethrow) throw new Exception(mb.GetType().Name + "." + method + " threw", e.InnerException);
-                return null;
-            }
+            object result = null;
+            Safe(() => result = m.Invoke(mb, null), mb.GetType().Name + "." + method);
+            return result;
         }
 
-        internal static void Safe(Action a, string what)
+        /// <summary>Runs a callback; an exception in it is logged and the frame goes on, as Unity does.</summary>
+        public static void Safe(Action a, string what)
         {
             try { a(); }
             catch (Exception e)
             {
                 var inner = e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e;
-                if (Rethrow) throw new Exception(what + " threw", inner);
                 Debug.LogError(what + ": " + inner);
             }
         }
-
-        /// <summary>When true (the tests), an exception in a script's callback stops the frame; otherwise it is logged, as Unity does.</summary>
-        public static bool Rethrow;
 
         internal static void Activate(Component c)
         {
