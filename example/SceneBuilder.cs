@@ -55,6 +55,7 @@ namespace Example
             var help = canvas.transform.Find("HelpUI").GetComponent<HelpUI>();
             foreach (var go in new[] { help.hand, help.helpInfoGroup, help.shieldBg }) go.SetActive(false);
             foreach (var info in help.helpInfoPanelArray) info.gameObject.SetActive(false);
+            canvas.transform.Find("CertificationUI").GetComponent<CertificationUI>().tips.SetActive(false);
 
             var gm = Child(root, "GameManager");
             var ctrl = gm.AddComponent<GameCtrl>();
@@ -110,6 +111,9 @@ namespace Example
                 bubble.gameObject.SetActive(false);
             }
             main.hand.SetActive(false);
+            // continue sits in the energy panel, shown on "--show-contentobj--"
+            main.continuePassBtn.transform.SetParent(main.contentObj.transform, false);
+            main.contentObj.SetActive(false);
         }
 
         static GameObject ToastPrefab(GameObject prefabs)
@@ -118,7 +122,11 @@ namespace Example
             var toast = go.AddComponent<ToastUI>();
             toast.titleMaxWidth = toast.contentMaxWidth = 800;
             toast.toast.AddComponent<CanvasGroup>();
-            foreach (var t in new[] { toast.textTitle, toast.textContent }) t.gameObject.AddComponent<ContentSizeFitter>();
+            foreach (var t in new[] { toast.textTitle, toast.textContent })
+            {
+                t.gameObject.AddComponent<ContentSizeFitter>();
+                t.transform.SetParent(toast.toast.transform, false); // the texts fade and go with the toast
+            }
             return go;
         }
 

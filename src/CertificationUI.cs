@@ -47,10 +47,10 @@ public class CertificationUI : MonoBehaviour
         JSONObject json = new JSONObject();
         json.AddField("name", nameInput.text);
         json.AddField("id_card", numInput.text);
-        MySentManager.GetInstance().PostRequest("user/realName", json, VerifySuccess, VerifyFail);
+        RequestUtils.Request("user/realName", json, VerifySuccess, (code, msg) => VerifyFail(msg));
     }
     void VerifyFail(string obj) { 
-    
+        GameCtrl.GetInstance().OpenToastUI(obj);
     }
     void VerifySuccess(JSONObject obj) {
         GameCtrl.GetInstance().CloseCerificationUI();

@@ -24,6 +24,12 @@ public class Energy : MonoBehaviour
         Invoke("HideObj", 2);
     }
 
+    // 入池后取消旧的回收, 否则同一个对象会被放入池中两次
+    private void OnDisable()
+    {
+        CancelInvoke("HideObj");
+    }
+
     void HideObj()
     {
 

@@ -44,6 +44,7 @@ public class FullScreenAd : AdLoaderBase, IPlatfromFeed
         if (AdvPlaIsRead())
         {
             Debug.Log("显示插屏,预加载插屏");
+            ATInterstitialAd.Instance.setListener(new FullVideoCallBack());
             ATInterstitialAd.Instance.showInterstitialAd(mPlacementId_FullScreenAd_all);
         }
         else

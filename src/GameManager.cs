@@ -387,7 +387,7 @@ public class GameManager : MonoBehaviour
 
                 gameData.finger_tap.Add(reward);
             }
-            AccelerateManager.GetInstance().InitPopupReward(true);
+            AccelerateManager.GetInstance().InitPopupReward(false);
 
             var wheel_term = err["wheel_term"].ToString().Replace("\"", "").Split(',');
             for (int i = 0; i < wheel_term.Length; i++)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using AnyThinkAds.Api;
 /// <summary>
-/// Uses the same interstitial API as FullScreenAd, so both share one listener slot.
+/// Uses the same interstitial API as FullScreenAd, so each sets its listener just before it shows.
 /// </summary>
 public class InterAd : AdLoaderBase, IPlatfromFeed
 {
@@ -62,6 +62,7 @@ public class InterAd : AdLoaderBase, IPlatfromFeed
         {
             Debug.Log("显示插屏 " + mPlacementId_Interad_all);
 
+            ATInterstitialAd.Instance.setListener(new InterstitalCallback());
             ATInterstitialAd.Instance.showInterstitialAd(mPlacementId_Interad_all);
         }
         else

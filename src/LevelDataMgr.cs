@@ -1,5 +1,5 @@
 /// <summary>
-/// 关卡目标分: 1000, 3000, 5000, then 3000 more for each further level.
+/// 关卡目标分: 1000, 3000, 5000, and 5000 held from level 3 on (a board of two colours scores 8000 or more).
 /// </summary>
 public class LevelDataMgr
 {
@@ -28,7 +28,7 @@ public class LevelDataMgr
         }
         else
         {
-            score = 5000 + (lv - 3) * 3000;   // 8000, 11000, ...
+            score = 5000;
         }
         maxLvScore = score;
         return score;

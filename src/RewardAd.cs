@@ -149,6 +149,8 @@ public class RewardAd : AdLoaderBase, IPlatfromFeed
             data.AddField("sub_ad_platform", AdController.GetInstance().GetAdPlatfrom(callbackInfo.network_firm_id).ToString());
             // AdController routes it to the success or fail callback of ShowRewardAd.
             EventBus.GetInstance().Emit("--ad-close--", data);
+            // 看完的视频由ADVideo重新加载, 没看完的在这里加载下一个
+            if (!isReward) rewardAd.loadRewardAd();
         }
 
         public void onRewardedVideoAdPlayClicked(string placementId, ATCallbackInfo callbackInfo)

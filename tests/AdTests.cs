@@ -34,10 +34,9 @@ public class AdTests
         Assert.NotNull(paid);
         Assert.Equal(ads + 1, d.ad_count);
         Assert.Equal(1, Count("/ad/reward, response"));
+        Assert.True(AdController.GetInstance().rewardAd.AdvPlaIsRead());
 
         gm.is_pass_video_limit = true;
-        AdController.GetInstance().rewardAd.loadRewardAd();
-        Scene.Wait(0.2f);
         MySentManager.GetInstance().ADVideo(Json("pos", "windfall"));
         Scene.Wait(1);
         Assert.Equal("视频观看已达上限，请明天再播！", Toast());
@@ -191,6 +190,13 @@ public class AdTests
         Scene.Wait(0.5f);
         Assert.Equal(1, Count("AnyThink interstitial show fullvideo_placement"));
         Assert.Equal(1, ok);
+        // an interstitial shown after it answers to its own listener: its close runs its callback and reloads it
+        GameManager.GetInstance().GetGameData().config.interInterval = 0;
+        int inter = 0, loads = Count("AnyThink interstitial load inter_placement");
+        AdController.GetInstance().ShowInterAd(() => inter++);
+        Scene.Wait(0.5f);
+        Assert.Equal((1, 1), (inter, ok));
+        Assert.Equal(loads + 1, Count("AnyThink interstitial load inter_placement"));
     }
 
     // Job 30 (and AdLoaderBase's first-of-the-day reset)

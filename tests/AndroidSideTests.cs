@@ -113,6 +113,16 @@ public class AndroidSideTests
         Assert.Equal("2", Main.newsSurplusText.text);
         Scene.Wait(1.1f);
         Assert.False(guide.gameObject.activeSelf);
+
+        // the app sent the read to the server: after a restart the game data still counts it
+        string dir = Application.persistentDataPath;
+        Scene.Reset();
+        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+        PlayerPrefs.Reload();
+        Example.SceneBuilder.Build();
+        AndroidJosnTool.filepath = dir + "/BXAWARDJSON.json";
+        Scene.Wait(7);
+        Assert.Equal("2", Main.newsSurplusText.text);
     }
 
     // Job 20: after the first award the news button opens the feed at once, as do the small-video button and the

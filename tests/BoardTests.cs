@@ -81,6 +81,18 @@ public class BoardTests
         Assert.False(popup.gameObject.activeSelf);
         var pass = Scene.Get<PassUI>("Canvas/PassUI");
         Assert.True(pass.gameObject.activeSelf && pass.passPanel.activeSelf && !pass.notEnergyPanel.activeSelf);
+
+        // from level 3 on the target stays 5000: a 32-tile group (5120) on level 7 raises it
+        Scene.Wait(1.1f);
+        Scene.Run("click Canvas/PassUI/nextLvBtn");
+        Scene.Wait(2.1f);
+        Gm.lv = 7;
+        Paint((r, c) => c < 3 || (c == 3 && r > 7) ? "green" : (r + c) % 2 == 0 ? "red" : "blue");
+        Scene.Run("click GameManager/starGrid/#0");
+        Assert.Equal("68", Main.endLeaveNumLab.text);
+        Scene.Wait(2.5f);
+        Assert.Equal("获得5120分", Main.lvScoreText.text);
+        Assert.Equal(8, Gm.lv);
     }
 
     // Job 6: 10+ tiles left give no bonus; a score under the target keeps the level, no popup
@@ -138,6 +150,12 @@ public class BoardTests
         Scene.Run("click Canvas/PassUI/receiveBtn");
         Assert.Equal("3/5", Main.energyText.text);
         Assert.False(pass.gameObject.activeSelf);
+        Scene.Run("click Canvas/MainUI/contentObj/continuePassBtn");
+        Assert.Equal("2/5", Main.energyText.text);
+        Assert.False(Main.contentObj.activeSelf);
+        Scene.Wait(2.1f);
+        Assert.Equal("第3关", Main.curLvText.text);
+        Assert.Equal(100, Gm.HaveStar());
     }
 
     // Job 8
@@ -149,9 +167,8 @@ public class BoardTests
         EngineLoop.RunFor(295, 0.5f);
         Assert.Equal("5/5", Main.energyText.text);
         Assert.True(Scene.Logged("data: {\"set\":{\"energy\":5}}"));
-        Scene.Run("click Canvas/MainUI/continuePassBtn");
-        Assert.Equal("4/5", Main.energyText.text);
-        Assert.False(Main.contentObj.activeSelf);
+        Assert.StartsWith("! not clickable", Example.Program.Run("click Canvas/MainUI/contentObj/continuePassBtn"));
+        Assert.Equal("5/5", Main.energyText.text);
         Scene.Run("click Canvas/MainUI/addEnergyBtn");
         var pass = Scene.Get<PassUI>("Canvas/PassUI");
         Assert.True(pass.gameObject.activeSelf && pass.notEnergyPanel.activeSelf);

@@ -52,7 +52,8 @@ public class EngineScriptTests
         Assert.Equal(400, lamp.HaloImgTransform.position.x);
     }
 
-    // Job 36 (issue 3): preload, get from the pool or new, Energy's return 2 s after enable, MaxCount 0 destroys after t.
+    // Job 36 (issue 3): preload, get from the pool or new once the free ones are out (a preloaded piece is queued once),
+    // Energy's return 2 s after enable, MaxCount 0 destroys after t.
     [Fact]
     public void EngineScriptObjectPoolWithEnergy()
     {
@@ -65,6 +66,7 @@ public class EngineScriptTests
         pool.Preload(prefab, 2, parent);
         Assert.Equal(2, parent.childCount);
         Assert.False(parent.GetChild(0).gameObject.activeSelf);
+        Scene.Wait(2.1f);
         var a = pool.GetObject(prefab, new Vector3(5, 0, 0), Quaternion.identity, root.transform);
         Assert.Same(parent.GetChild(0).gameObject, a);
         Assert.True(a.activeSelf);
@@ -72,6 +74,7 @@ public class EngineScriptTests
         pool.GetObject(prefab, Vector3.zero, Quaternion.identity, parent);
         var c = pool.GetObject(prefab, Vector3.zero, Quaternion.identity, parent);
         Assert.Equal(3, parent.childCount);
+        Assert.NotSame(a, c);
         Assert.Equal("Energy", c.name);
         Scene.Wait(1.9f);
         Assert.True(c.activeSelf);

@@ -157,36 +157,37 @@ public class FeatureTests
         void Tap() => Scene.Run("click Canvas/MainUI/clickToReceiveBtn");
         void TapTo(int n) { for (int i = 0; acc.manual_add_energy_value < n; i++) { Assert.True(i < 20); Tap(); } }
         void Fill() { for (int i = 0; Data.data.cur_receive_count == entry; i++) { Assert.True(i < 20); Tap(); } entry++; Scene.Wait(1.5f); }
-        Data.finger_tap.Clear();
-        foreach (var (state, rewards) in new[] { (1, 40), (2, 50), (3, 30), (0, 20) })
+        // the entries after the login's first one (the server's "30-50,1-100": state 1)
+        Data.finger_tap.RemoveRange(1, Data.finger_tap.Count - 1);
+        foreach (var (state, rewards) in new[] { (2, 50), (3, 30), (0, 20) })
             Data.finger_tap.Add(new ReceiveRewards { acc_tips_state = state, rewards = rewards });
-        Data.data.cur_receive_count = 0;
-        acc.InitPopupReward(false);
-        // 1: the tips popup with the red packet, taken through ad/packet; the full bar adds nothing
+        int first = acc.CurReceoveRewards.rewards;
+        // 1: at the drawn tap the tips popup with the red packet, taken through ad/packet; the full bar adds nothing
+        Assert.InRange(acc.manual_random_value, 2, Data.config.egg_energy_click_times - 1);
         TapTo(acc.manual_random_value);
         Assert.True(Ctrl.accelerateTipsUI.activeSelf);
         Assert.True(tips.redOrProObj.activeSelf);
-        Assert.Equal("40", tips.tipsTypeValueText.text);
+        Assert.Equal(first.ToString(), tips.tipsTypeValueText.text);
         Scene.Run("click Canvas/AccelerateTipsUI/sureGetBtn");
         Assert.False(Ctrl.accelerateTipsUI.activeSelf);
         Fill();
-        Assert.Equal(40, Data.data.total_packet);
+        Assert.Equal(first, Data.data.total_packet);
         // 2: progress, paid once when the bar is full
         Assert.Equal(Data.config.egg_energy_click_times, acc.manual_random_value);
         Fill();
-        Assert.Equal(90, Data.data.total_packet);
+        Assert.Equal(first + 50, Data.data.total_packet);
         // 3: an interstitial at the drawn tap, the full bar pays
         int shows = Count("ShowInsterAd--pos");
         TapTo(acc.manual_random_value);
         Assert.Equal(shows + 1, Count("ShowInsterAd--pos"));
         Assert.False(Ctrl.accelerateTipsUI.activeSelf);
         Fill();
-        Assert.Equal(120, Data.data.total_packet);
+        Assert.Equal(first + 80, Data.data.total_packet);
         // 0: nothing at the drawn tap, the full bar pays; then the list is used up: the plain tips popup
         TapTo(acc.manual_random_value);
         Assert.False(Ctrl.accelerateTipsUI.activeSelf);
         Fill();
-        Assert.Equal(140, Data.data.total_packet);
+        Assert.Equal(first + 100, Data.data.total_packet);
         Assert.Null(acc.CurReceoveRewards);
         TapTo(acc.manual_random_value);
         Assert.True(Ctrl.accelerateTipsUI.activeSelf);
@@ -300,7 +301,10 @@ public class FeatureTests
         Assert.Single(Ctrl.canvas.GetComponentsInChildren<ToastUI>());
         Assert.True(toast == null);
         Assert.Equal("second", Toast);
-        Assert.False(Ctrl.canvas.GetComponentInChildren<ToastUI>().textTitle.gameObject.activeSelf);
+        toast = Ctrl.canvas.GetComponentInChildren<ToastUI>();
+        Assert.False(toast.textTitle.gameObject.activeSelf);
+        Scene.Wait(4);
+        Assert.True(toast.textContent == null);
     }
 
     // Job 39

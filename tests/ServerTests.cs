@@ -21,6 +21,7 @@ public class ServerTests
     }
 
     static string Sent(string route) { lock (Scene.Log) return Scene.Log.LastOrDefault(l => l.StartsWith("PostRequest, url: " + route + ",")); }
+    static int TweenErrors() { lock (Scene.Log) return Scene.Log.Count(l => l.StartsWith("[Error] tween")); }
     static string Toast() => GameCtrl.GetInstance().canvas.GetComponentInChildren<ToastUI>().textContent.text;
     static void Videos(int n) { for (int i = 0; i < n; i++) RequestUtils.AdReward("ad/reward", new JSONObject("{\"pos_type\":\"t\"}")); Scene.Wait(0.5f); }
 
@@ -98,7 +99,10 @@ public class ServerTests
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         PlayerPrefs.Reload();
         Example.SceneBuilder.Build();
-        Scene.Wait(7);
+        Scene.Wait(6);
+        int tweenErrors = TweenErrors();
+        Scene.Wait(1);
+        Assert.Equal(tweenErrors, TweenErrors());
         Assert.False(Scene.Logged("user/register"));
         Assert.Equal(7, GameManager.GetInstance().lv);
         Assert.Equal("第7关", Scene.Get<Text>("Canvas/MainUI/curLvText").text);
@@ -141,10 +145,18 @@ public class ServerTests
             Assert.Equal(toast, Toast());
         }
         Scene.Run("type " + P + "numInput 11010519491231002X");
+        Assert.False(Scene.Find(P + "tips").activeSelf);
         Scene.Run("click " + P + "agreeBtn");
         Assert.True(Scene.Find(P + "tips").activeSelf);
         Assert.Null(Sent("user/realName"));
         Scene.Run("toggle " + P + "toggle on");
+        // a one-character name passes the form's checks; the server refuses it and the form stays
+        Scene.Run("type " + P + "nameInput 张");
+        Scene.Run("click " + P + "agreeBtn");
+        Scene.Wait(1);
+        Assert.Equal("姓名或身份证号码不正确", Toast());
+        Assert.True(Scene.Find(P).activeSelf);
+        Scene.Run("type " + P + "nameInput 张三");
         Scene.Run("click " + P + "agreeBtn");
         Scene.Wait(1);
         Assert.Contains("\"id_card\":\"11010519491231002X\"", Sent("user/realName"));

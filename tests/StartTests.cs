@@ -22,7 +22,7 @@ public class StartTests
         Scene.Wait(0.1f);
         Assert.Equal("hello", ctrl.canvas.GetComponentInChildren<ToastUI>().textContent.text);
         Scene.Wait(4);
-        Assert.True(ctrl.canvas.GetComponentInChildren<ToastUI>().toast == null);
+        Assert.True(ctrl.canvas.GetComponentInChildren<ToastUI>().textContent == null);
     }
 
     [Fact]
@@ -33,7 +33,10 @@ public class StartTests
         Assert.True(Scene.Logged("user/register"));
         Assert.True(Scene.Find("Canvas/WXLoadingUI").activeSelf);
         Scene.Run("click Canvas/WXLoadingUI/wxBtn");
-        Assert.Equal("请先同意隐私政策和用户协议", GameCtrl.GetInstance().canvas.GetComponentInChildren<ToastUI>().textContent.text);
+        var toast = GameCtrl.GetInstance().canvas.GetComponentInChildren<ToastUI>();
+        Assert.Equal("请先同意隐私政策和用户协议", toast.textContent.text);
+        Scene.Wait(4);
+        Assert.True(toast.textContent == null);
         Scene.Run("toggle Canvas/WXLoadingUI/toggle on");
         Scene.Run("click Canvas/WXLoadingUI/wxBtn");
         Scene.Wait(2);

@@ -151,7 +151,8 @@ public class LTDescr
         if (passed < 0f) passed = 0f;
         float ratio = passed / time;
         float val = Apply(Ease(ease, ratio));
-        onUpdate?.Invoke(val);
+        // An update that throws is logged; the tween's time runs on and it still ends.
+        if (onUpdate != null) EngineLoop.Safe(() => onUpdate(val), "tween");
 
         if (passed >= time)
         {
