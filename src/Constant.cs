@@ -164,12 +164,6 @@ public static class Constant
     /// <summary>向下取整并保留digits位小数, e.g. (0.299f, 2) -> "0.29".</summary>
     public static string ToFixedFloor(float value, int digits)
     {
-        if (digits < 0) digits = 0;
-        if (float.IsNaN(value) || float.IsInfinity(value) || Math.Abs(value) > 1e15f || digits > 10)
-        {
-            double s = Math.Pow(10, digits);
-            return (Math.Floor(value * s) / s).ToString("F" + digits, CultureInfo.InvariantCulture);
-        }
         decimal d = (decimal)value;  // float -> decimal keeps the 7 significant digits written
         decimal scale = 1;
         for (int i = 0; i < digits; i++) scale *= 10;

@@ -13,12 +13,9 @@ namespace AnyThinkAds.Api
         public string sub_channel;
         public string reward_custom_data;
 
-        private readonly string callbackJson;
-
         /// <summary>As the SDK builds it: from the ad's info JSON; missing fields stay empty.</summary>
         public ATCallbackInfo(string callbackJson)
         {
-            this.callbackJson = callbackJson;
             JObject o = string.IsNullOrEmpty(callbackJson) ? new JObject() : JObject.Parse(callbackJson);
             id = (string)o["id"] ?? "";
             network_firm_id = (int?)o["network_firm_id"] ?? 0;
@@ -27,11 +24,6 @@ namespace AnyThinkAds.Api
             adunit_id = (string)o["adunit_id"] ?? "";
             sub_channel = (string)o["sub_channel"] ?? "";
             reward_custom_data = (string)o["reward_custom_data"] ?? "";
-        }
-
-        public string getOriginJSONString()
-        {
-            return callbackJson;
         }
     }
 }

@@ -252,9 +252,6 @@ namespace UnityEngine
         public void Set<FieldType>(string fieldName, FieldType val) => SetMember(fieldName, val, false);
         public void SetStatic<FieldType>(string fieldName, FieldType val) => SetMember(fieldName, val, true);
 
-        public IntPtr GetRawObject() => IntPtr.Zero;
-        public IntPtr GetRawClass() => IntPtr.Zero;
-
         public void Dispose() { }
 
         public override string ToString() => Target != null ? Target.ToString() : javaClassName;

@@ -18,7 +18,6 @@ namespace UnityEngine
         string objectName = "";
         public virtual string name { get => objectName; set => objectName = value; }
 
-        public int GetInstanceID() => instanceId;
         public override string ToString() => name;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override int GetHashCode() => instanceId;
@@ -210,9 +209,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) =>
-            EngineLoop.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-
         internal GameObject CopyTree(Dictionary<Object, Object> map)
         {
             var copy = new GameObject(name) { tag = tag, layer = layer, activeSelfValue = activeSelfValue };
@@ -334,7 +330,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineLoop.coroutines) if (c.Runs(routine)) c.done = true; }
         public void StopCoroutine(string methodName) { foreach (var c in EngineLoop.coroutines) if (c.owner == this && c.methodName == methodName) c.done = true; }
-        public void StopAllCoroutines() { foreach (var c in EngineLoop.coroutines) if (c.owner == this) c.done = true; }
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -351,15 +346,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public Transform root => parentValue == null ? this : parentValue.root;
-        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (parentValue == null) return;
-            parentValue.children.Remove(this);
-            parentValue.children.Insert(Math.Max(0, Math.Min(index, parentValue.children.Count)), this);
-        }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
@@ -376,11 +362,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
         public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            var s = lossyScale; var d = p - position;
-            return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
-        }
 
         // rotation is kept per object and not applied to children
         public Quaternion localRotation { get => Quaternion.Euler(localEulerAngles); set => localEulerAngles = value.eulerAngles; }
@@ -397,7 +378,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void Rotate(Vector3 axis, float angle) => Rotate(axis * angle);
-        public void Translate(Vector3 v) => localPosition += v;
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -472,9 +452,6 @@ namespace UnityEngine
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        public enum Axis { Horizontal, Vertical }
 
         internal override void CopyValues(Transform from)
         {
@@ -673,17 +650,6 @@ namespace UnityEngine
             lock (gate) { posted.Clear(); pending.Clear(); }
             Time.time = Time.unscaledTime = 0; Time.timeScale = 1; Time.frameCount = 0;
             OnReset?.Invoke();
-        }
-
-        internal static IEnumerable<GameObject> AllObjects()
-        {
-            var stack = new Stack<Transform>(roots.Select(r => r.transform).Reverse());
-            while (stack.Count > 0)
-            {
-                var t = stack.Pop();
-                yield return t.gameObject;
-                for (int i = t.children.Count - 1; i >= 0; i--) stack.Push(t.children[i]);
-            }
         }
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) =>

@@ -124,27 +124,12 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public static string GetString(string key) => Get(key, "");
 
-        public static bool HasKey(string key)
-        {
-            if (key == null) return false;
-            lock (gate) return Values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             if (key == null) return;
             lock (gate)
             {
                 if (Values.Remove(key)) Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Values.Clear();
-                Write();
             }
         }
 
@@ -205,16 +190,6 @@ namespace UnityEngine
                     path = Path.Combine(home, ".local", "share", "unity3d", identifier);
                 }
                 path = Path.GetFullPath(path);
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
-
-        public static string temporaryCachePath
-        {
-            get
-            {
-                string path = Path.Combine(persistentDataPath, "cache");
                 Directory.CreateDirectory(path);
                 return path;
             }
@@ -349,8 +324,6 @@ namespace UnityEngine
             Debug.LogWarning("Resources.Load: no " + systemTypeInstance?.Name + " assets in this build: " + path);
             return null;
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     /// <summary>Unity's JsonUtility over Newtonsoft.Json: public fields and [SerializeField] fields, no properties.</summary>
@@ -405,14 +378,6 @@ namespace UnityEngine
             return token.ToObject(type, JsonSerializer.Create(settings));
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            JToken token = Parse(json);
-            using (var reader = token.CreateReader())
-                JsonSerializer.Create(settings).Populate(reader, objectToOverwrite);
-        }
-
         static JToken Parse(string json)
         {
             try { return JToken.Parse(json); }
@@ -445,11 +410,9 @@ namespace UnityEngine
         ARGB32 = 5,
     }
 
-    /// <summary>Holds an image's bytes and size; no pixels are decoded.</summary>
+    /// <summary>Holds an image's size; no pixels are decoded.</summary>
     public class Texture2D : Texture
     {
-        internal byte[] imageData;
-
         public Texture2D() : this(100, 100) { }
 
         public Texture2D(int width, int height) { w = width; h = height; }
@@ -464,18 +427,14 @@ namespace UnityEngine
             if (TryReadSize(data, out int width, out int height))
             {
                 w = width; h = height;
-                imageData = data;
                 return true;
             }
             w = 8; h = 8;
-            imageData = null;
             return false;
         }
 
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-
-        public byte[] EncodeToPNG() => imageData;
 
         internal static bool TryReadSize(byte[] d, out int width, out int height)
         {
@@ -580,7 +539,6 @@ namespace UnityEngine
         }
 
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => Play();
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 
@@ -591,7 +549,6 @@ namespace UnityEngine
 
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
-        public void UnPause() { playing = true; }
     }
 
     // ---------------------------------------------------------------- Particles, CanvasGroup

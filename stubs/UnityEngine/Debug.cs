@@ -167,8 +167,6 @@ namespace UnityEngine
         public static void LogException(Exception exception) => s_Logger.LogException(exception);
         public static void LogException(Exception exception, Object context) => s_Logger.LogException(exception);
 
-        public static void LogAssertion(object message) => s_Logger.Log(LogType.Assert, message);
-
         public static void Assert(bool condition)
         {
             if (!condition) s_Logger.Log(LogType.Assert, "Assertion failed");
@@ -178,7 +176,5 @@ namespace UnityEngine
         {
             if (!condition) s_Logger.Log(LogType.Assert, message);
         }
-
-        public static void Break() { }
     }
 }

@@ -315,7 +315,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
         public const string kHttpVerbDELETE = "DELETE";
@@ -439,8 +438,6 @@ namespace UnityEngine.Networking
             new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
 
         /// <summary>Posts postData URL-escaped as application/x-www-form-urlencoded, as Unity does.</summary>
         public static UnityWebRequest Post(string uri, string postData)

@@ -26,8 +26,6 @@ namespace UnityEngine.Events
         /// <summary>Removes the listeners added from scripts (AddListener).</summary>
         public void RemoveAllListeners() => calls.Clear();
 
-        public int GetPersistentEventCount() => 0;
-
         internal void Add(Delegate d) { if (d != null) calls.Add(d); }
 
         internal void Remove(Delegate d)
@@ -136,7 +134,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
         public string name { get; }
         public int buildIndex { get; }
-        public bool IsValid() => true;
     }
 
     /// <summary>One scene, built by the example: loads are only logged.</summary>
@@ -144,27 +141,11 @@ namespace UnityEngine.SceneManagement
     {
         static Scene active = new Scene("Game", 0);
 
-
-        public static Scene GetActiveScene() => active;
-
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Debug.Log("[SceneManager] LoadScene " + sceneName + " (" + mode + ")");
-            active = new Scene(sceneName, active.buildIndex);
-        }
-
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
             Debug.Log("[SceneManager] LoadScene #" + sceneBuildIndex + " (" + mode + ")");
             active = new Scene(active.name, sceneBuildIndex);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            LoadScene(sceneName);
-            return new AsyncOperation { isDone = true, progress = 1f };
         }
     }
 }
@@ -180,21 +161,6 @@ namespace UnityEngine.UI
         public virtual Color color { get => colorValue; set => colorValue = value; }
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
-
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetLayoutDirty() { }
-
-        /// <summary>No animation here: the alpha is set at once.</summary>
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            var c = colorValue; c.a = alpha; colorValue = c;
-        }
-
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            colorValue = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, colorValue.a);
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -239,8 +205,6 @@ namespace UnityEngine.UI
         float fillAmountValue = 1f;
 
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => overrideValue != null ? overrideValue : sprite; set => overrideValue = value; }
-        Sprite overrideValue;
         public Type type { get; set; }
         public float fillAmount { get => fillAmountValue; set => fillAmountValue = Mathf.Clamp01(value); }
 
@@ -308,7 +272,6 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None = 0, Fade = 1 }
         public class ToggleEvent : UnityEvent<bool> { }
 
         bool isOnValue;
@@ -323,8 +286,6 @@ namespace UnityEngine.UI
             get => isOnValue;
             set => Set(value, true);
         }
-
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         void Set(bool value, bool notify)
         {
@@ -375,8 +336,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public void SetTextWithoutNotify(string input) => Set(input, false);
-
         void Set(string value, bool notify)
         {
             value ??= "";
@@ -386,12 +345,6 @@ namespace UnityEngine.UI
             if (textComponent != null) textComponent.text = value;
             if (notify) onValueChangedValue.Invoke(value);
         }
-
-        public void ActivateInputField() { }
-        public void DeactivateInputField() { }
-
-        /// <summary>Stand-in extra: typing finished (runs onEndEdit with the text), as leaving the field does.</summary>
-        public void SendOnEndEdit() => onEndEditValue.Invoke(textValue);
     }
 
     public class Scrollbar : Selectable
@@ -459,12 +412,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
-
         public void SetValueWithoutNotify(float input) => Set(input, false);
 
         void Set(float input, bool notify)
@@ -498,6 +445,5 @@ namespace UnityEngine.UI
     {
         /// <summary>No layout here: does nothing.</summary>
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }
