@@ -115,12 +115,8 @@ public class AndroidSideTests
         Assert.False(guide.gameObject.activeSelf);
 
         // the app sent the read to the server: after a restart the game data still counts it
-        string dir = Application.persistentDataPath;
-        Scene.Reset();
-        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-        PlayerPrefs.Reload();
-        Example.SceneBuilder.Build();
-        AndroidJosnTool.filepath = dir + "/BXAWARDJSON.json";
+        Scene.Restart();
+        AndroidJosnTool.filepath = Application.persistentDataPath + "/BXAWARDJSON.json";
         Scene.Wait(7);
         Assert.Equal("2", Main.newsSurplusText.text);
     }

@@ -55,6 +55,16 @@ public static class Scene
         lock (Log) Log.Clear();
     }
 
+    /// <summary>A restart: fresh engine and statics on the same data folder, and the scene built again.</summary>
+    public static void Restart()
+    {
+        string dir = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+        PlayerPrefs.Reload();
+        Example.SceneBuilder.Build();
+    }
+
     /// <summary>Builds the scene as the example does and runs its first frame: a first run registers.</summary>
     public static GameObject Load()
     {

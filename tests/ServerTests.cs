@@ -94,11 +94,7 @@ public class ServerTests
         Scene.LoadAndLogin();
         RequestUtils.GamePatch("game/patchData", new JSONObject("{\"lv\":7}"));
         Scene.Wait(0.5f);
-        string dir = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-        Scene.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-        PlayerPrefs.Reload();
-        Example.SceneBuilder.Build();
+        Scene.Restart();
         Scene.Wait(6);
         int tweenErrors = TweenErrors();
         Scene.Wait(1);
