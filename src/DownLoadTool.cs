@@ -61,6 +61,11 @@ public class DownLoadTool: MonoBehaviour
             yield return null;
         }
         yield return uwr;
+        if (!string.IsNullOrEmpty(uwr.error))
+        {
+            Debug.LogError("DownLoad error: " + uwr.error);
+            yield break;
+        }
 
         if (url.Substring(0, 4) == "http")
         {

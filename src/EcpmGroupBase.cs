@@ -14,7 +14,6 @@ public class EcpmGroupBase
     /// </summary>
     EcpmGroupBean data;
 
-    [HideInInspector]
     protected virtual string getAdType(){
         return "";
     }
@@ -201,10 +200,14 @@ public class EcpmGroupBase
     private Level getLevelData(int level)
     {
         int index = level;
-        // Clamps to the last level, so level 7 with 3 levels reads levels[2].
+        // Clamps into 1..Count, so level 0 reads levels[0] and level 7 with 3 levels reads levels[2].
         if (level >= data.levels.Count)
         {
             index = data.levels.Count;
+        }
+        if (index <= 0)
+        {
+            index = 1;
         }
         Level levelData = data.levels[index-1];
         return levelData;
@@ -339,6 +342,10 @@ public class EcpmGroupBase
     //根据层级与时间,取出目前时间应该往上或者往下几层
     public int nextEcpmGroupNameForTime(int level, long last_time, int last_group_name)
     {
+        if (level <= 0)
+        {
+            level = 1;
+        }
         data = getData();
         if (data != null)
         {

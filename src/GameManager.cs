@@ -379,7 +379,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    if (UnityEngine.Random.Range(0, 100) <= int.Parse(finger_tap[i].Split(',')[1].ToString().Replace("\"", "").Split('-')[1]))
+                    if (UnityEngine.Random.Range(0, 100) < int.Parse(finger_tap[i].Split(',')[1].ToString().Replace("\"", "").Split('-')[1]))
                     {
                         reward.acc_tips_state = int.Parse(finger_tap[i].Split(',')[1].ToString().Replace("\"", "").Split('-')[0]);
                     }
@@ -659,14 +659,18 @@ public class GameManager : MonoBehaviour
 
     IEnumerator DestoryStar()
     {
-        for (int i = 0; i < StarList.GetLength(0); i++)
+        //只清除本局的星星：清除途中可能已开始新的一局
+        Star[,] stars = (Star[,])StarList.Clone();
+        List<Transform> olds = new List<Transform>();
+        foreach (Transform child in starGrid) olds.Add(child);
+        for (int i = 0; i < stars.GetLength(0); i++)
         {
-            for (int j = 0; j < StarList.GetLength(1); j++)
+            for (int j = 0; j < stars.GetLength(1); j++)
             {
-                if (StarList[i, j] != null)
+                if (stars[i, j] != null)
                 {
                     yield return new WaitForSeconds(0.01f);
-                    StarList[i, j].Clear();
+                    stars[i, j].Clear();
                 }
 
             }
@@ -679,7 +683,7 @@ public class GameManager : MonoBehaviour
             yield return new WaitForSeconds(0.01f);
             for (int i = 0; i < starGrid.childCount; i++)
             {
-                Destroy(starGrid.GetChild(i).gameObject);
+                if (olds.Contains(starGrid.GetChild(i))) Destroy(starGrid.GetChild(i).gameObject);
             }
         }
 

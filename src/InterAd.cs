@@ -39,6 +39,7 @@ public class InterAd : AdLoaderBase, IPlatfromFeed
     public void LoadInterAd()
     {
         Debug.Log("AD111加载Inter");
+        mPlacementId_Interad_all = MySentManager.GetInstance().GetInterId();
         if (AdvPlaIsRead())
         {
             return;
@@ -46,8 +47,6 @@ public class InterAd : AdLoaderBase, IPlatfromFeed
         //load InterstitialAd
 
         ATInterstitialAd.Instance.setListener(new InterstitalCallback());
-
-        mPlacementId_Interad_all = MySentManager.GetInstance().GetInterId();
 
         Dictionary<string, object> config = new Dictionary<string, object>();
         config.Add("UseRewardedVideoAsInterstitial", "0");

@@ -9,6 +9,7 @@ public class LoginUI : MonoBehaviour
     private void Start()
     {
         loginBtn.onClick.AddListener(OnClickLoginBtn);
+        exitBtn.onClick.AddListener(OnClickExitBtn);
     }
     private void OnClickExitBtn()
     {

@@ -146,7 +146,7 @@ public class MainUI : MonoBehaviour {
         gameData = GameManager.GetInstance().GetGameData();
         BubblePlayAnimation();
         PlayFingerAnim();
-        StartTimeDown();
+        InvokeRepeating("StartTimeDown", 0, 1);
         InvokeRepeating("TimeDown", 0, 1);
         RefreshEnergy();
     }
@@ -593,6 +593,12 @@ public class MainUI : MonoBehaviour {
                     }, true);
                 }
             }
+            else
+            {
+                //未达目标：分数清零，显示继续游戏重玩本关
+                GameManager.GetInstance().score = 0;
+                EventBus.GetInstance().Emit("--show-contentobj--", null);
+            }
         }
     }
 
@@ -695,6 +701,8 @@ public class MainUI : MonoBehaviour {
     /// </summary>
     private void SetBubble(object obj=null)
     {
+        bubbleList.Clear();
+        CancelInvoke("RefreshBubbleTime");
         int cnt=0;
         if (gameData.config.bubbles.Count > gameData.data.cur_bubble_count+bubbleArr.Length)
         {
@@ -732,11 +740,11 @@ public class MainUI : MonoBehaviour {
                 //这个应该是判断这是否是本局游戏还有几个气泡的事
                 if (gameData.config.bubbles.Count >= gameData.data.cur_bubble_count+ bubbleArr.Length)
                 {
-                    bubbleList[i].downtime = gameData.config.bubbles[gameData.data.cur_bubble_count + 2];
+                    bubbleList.Find(b => b.index == i).downtime = gameData.config.bubbles[gameData.data.cur_bubble_count + 2];
                 }
                 else
                 {
-                    bubbleList.Remove(bubbleList[i]);
+                    bubbleList.Remove(bubbleList.Find(b => b.index == i));
                     GameManager.GetInstance().FingerShowOrHide(false);
                 }
 
@@ -759,7 +767,7 @@ public class MainUI : MonoBehaviour {
                 bubbleList[i].downtime--;
                 if (bubbleList[i].downtime <= 0 && !GameManager.GetInstance().isApprove)//关
                 {
-                    bubbleArr[i].gameObject.SetActive(true);//打开！
+                    bubbleArr[bubbleList[i].index].gameObject.SetActive(true);//打开！
                 }
             }
         }
@@ -774,7 +782,7 @@ public class MainUI : MonoBehaviour {
         {
             if (bubbleArr.Length > 0)
             {
-                Constant.StartSwayAnimation(bubbleArr[UnityEngine.Random.Range(0, bubbleArr.Length - 1)].gameObject);
+                Constant.StartSwayAnimation(bubbleArr[UnityEngine.Random.Range(0, bubbleArr.Length)].gameObject);
             }
         }).setRepeat(-1);  
     }

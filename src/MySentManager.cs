@@ -82,6 +82,11 @@ public class MySentManager:MonoBehaviour {
         Debug.Log("SendPost 11success, response: " + data["data"]);
 		if (MySentManager._eventDictionary.TryGetValue(handlerKey, out Handler handler))
 		{
+			// Handlers registered with autoRemove false stay in the static dictionary and will
+			// answer every later message with the same key.
+			if (handler.autoRemove)
+				MySentManager._eventDictionary.Remove(handlerKey);
+
 			// A payload is treated as a failure whenever an "error" field is present, even if
 			// "data" is also set; only the fail callback runs then.
 			if (!data.HasField("error"))
@@ -92,11 +97,6 @@ public class MySentManager:MonoBehaviour {
 			{
 				handler.ErrorInvoke(data["error"].str);
 			}
-
-			// Handlers registered with autoRemove false stay in the static dictionary and will
-			// answer every later message with the same key.
-			if (handler.autoRemove)
-				MySentManager._eventDictionary.Remove(handlerKey);
 		}
 		else
 		{
@@ -711,6 +711,7 @@ public class MySentManager:MonoBehaviour {
 				OnMessageReceive(jsonData.ToString());
 			}
 		}
+		unityWeb.Dispose();
 	}
 
 	/// <summary>
@@ -770,6 +771,7 @@ public class MySentManager:MonoBehaviour {
 				Debug.Log("LoadImage fail，URL: " + url + ", error: " + unityWeb.error);
 			}
 		}
+		unityWeb.Dispose();
 	}
 
     public void InstallApk(AndroidJavaObject obj, string path)

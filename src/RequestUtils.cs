@@ -84,7 +84,7 @@ public class RequestUtils
         JSONObject requestInfoJson = new JSONObject(MySentManager.GetInstance().GetReqBaseBean(),-2,false, false);
         // The version is written into game data before the request is sent, so it is updated even
         // if login fails.
-        GameManager.GetInstance().GetGameData().data.version = requestInfoJson["version_name"].str;
+        GameManager.GetInstance().GetGameData().data.version = requestInfoJson.HasField("version_name") ? requestInfoJson["version_name"].str : "";
         json.AddField("appver", requestInfoJson.HasField("version_name") ? requestInfoJson["version_name"].str : "");
         json.AddField("imei", requestInfoJson.HasField("imei") ? requestInfoJson["imei"].str : "");
         json.AddField("imei2", requestInfoJson.HasField("imei1") ? requestInfoJson["imei1"].str : "");

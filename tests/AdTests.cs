@@ -224,7 +224,7 @@ public class AdTests
         Assert.Equal(0, SharedPreUtils.GetInstance().getInt("request_ad_num_REWARD_VIDEO"));
     }
 
-    // Job 30 (issue 7: EcpmGroupBase's start, up, down and time-step groups on a small config)
+    // Job 30 (issue 7: EcpmGroupBase's start, up, down and time-step groups on a small config, from level 0 too)
     [Fact]
     public void EcpmGroupsStartUpDownAndTimeStep()
     {
@@ -242,5 +242,7 @@ public class AdTests
         long now = Constant.GetTimeStamp(true);
         Assert.Equal(200, g.nextEcpmGroupNameForTime(1, now - 61000, 100));
         Assert.Equal(-1, g.nextEcpmGroupNameForTime(1, now - 30000, 100));
+        // level 0 reads the first level
+        Assert.Equal((200, 100, 200), (g.nextUpEcpmGroupName(0, 60), g.nextDownEcpmGroupName(0, 200), g.nextEcpmGroupNameForTime(0, now - 61000, 100)));
     }
 }

@@ -95,7 +95,7 @@ public class BoardTests
         Assert.Equal(8, Gm.lv);
     }
 
-    // Job 6: 10+ tiles left give no bonus; a score under the target keeps the level, no popup
+    // Job 6: 10+ tiles left give no bonus; a score under the target keeps the level, no popup, and continue replays it
     [Fact]
     public void BoardLevelEndBelowTargetKeepsLevel()
     {
@@ -108,6 +108,11 @@ public class BoardTests
         Assert.Equal("获得20分", Main.lvScoreText.text);
         Assert.Equal(1, Gm.lv);
         Assert.False(GameCtrl.GetInstance().receiveCompleteUI.activeSelf || GameCtrl.GetInstance().passUI.activeSelf);
+        // continue spends one energy and plays the level again from 0
+        int energy = Gm.energy;
+        Scene.Run("click Canvas/MainUI/contentObj/continuePassBtn");
+        Scene.Wait(3);
+        Assert.Equal((energy - 1, 0, 100), (Gm.energy, Gm.score, Gm.starGrid.childCount));
     }
 
     // Job 7

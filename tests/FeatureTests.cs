@@ -114,6 +114,29 @@ public class FeatureTests
         Assert.True(bubble.activeSelf);
     }
 
+    // Job 14: a second reset starts the countdowns over; the last two bubbles each show and are taken in their own place
+    [Fact]
+    public void FeatureBubbleResetAndLastBubbles()
+    {
+        Scene.LoadAndLogin();
+        var bubbles = Data.config.bubbles;
+        GameObject Bubble(int i) => Scene.Find("Canvas/MainUI/bubbleParent/bubbleArr" + i);
+        void Take(int i) { Scene.Run("click Canvas/MainUI/bubbleParent/bubbleArr" + i + "/randomRewardBtn"); Scene.Wait(0.7f); Scene.Run("click Canvas/RedPacketUI/getBtn"); Scene.Wait(2); Sure(); Ctrl.windFallUI.SetActive(false); }
+        Data.data.cur_bubble_count = bubbles.Count - 2;
+        EventBus.GetInstance().Emit("--reset-redpacket-time--");
+        Scene.Wait(bubbles[^2] - 3);
+        Assert.False(Bubble(0).activeSelf);
+        Scene.Wait(4);
+        Assert.True(Bubble(0).activeSelf);
+        Take(0);
+        Scene.Wait(bubbles[^1] - bubbles[^2]);
+        Assert.False(Bubble(0).activeSelf);
+        Assert.True(Bubble(1).activeSelf);
+        Take(1);
+        Assert.Equal(bubbles.Count, Data.data.cur_bubble_count);
+        Assert.False(Bubble(1).activeSelf);
+    }
+
     // Job 15
     [Fact]
     public void FeatureWindfallGoldWithoutVideoAndTimedRedPacket()
@@ -193,6 +216,11 @@ public class FeatureTests
         Assert.True(Ctrl.accelerateTipsUI.activeSelf);
         Assert.True(tips.tipObj.activeSelf);
         Assert.False(tips.redOrProObj.activeSelf);
+        // the finger hint comes back 60 s after the last tap
+        var hand = Scene.Find("Canvas/MainUI/hand");
+        Assert.False(hand.activeSelf);
+        Scene.Wait(61);
+        Assert.True(hand.activeSelf);
     }
 
     // Job 17

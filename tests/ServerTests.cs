@@ -159,7 +159,7 @@ public class ServerTests
         Assert.False(Scene.Find(P).activeSelf);
     }
 
-    // Job 4: review mode (promotion off) hides money features, drops requests, plays from local storage; LoginUI starts a local game.
+    // Job 4: review mode (promotion off) hides money features, drops requests, plays from local storage; LoginUI quits or starts a local game.
     [Fact]
     public void ReviewModePlaysLocally() => WithEnv("GAME_SERVER_REVIEW", "1", () =>
     {
@@ -180,6 +180,8 @@ public class ServerTests
         SharedPreUtils.GetInstance().putInt("cur_lv", 5);
         Scene.Find("Canvas/LoginUI").SetActive(true);
         Scene.Wait(0.1f);
+        Scene.Run("click Canvas/LoginUI/exitBtn");
+        Assert.True(Scene.Logged("[Application] Quit 0"));
         Scene.Run("click Canvas/LoginUI/loginBtn");
         Assert.Equal("第5关", Scene.Get<Text>("Canvas/MainUI/curLvText").text);
         Assert.False(Scene.Find("Canvas/LoginUI").activeSelf);
@@ -203,6 +205,12 @@ public class ServerTests
         Assert.StartsWith("stand-in apk", File.ReadAllText(line.Substring("[bridge] install apk ".Length)));
         Scene.Run("click " + P + "downText");
         Assert.True(Scene.Logged("[Application] OpenURL http://127.0.0.1:" + Scene.Port + "/apk/app.apk"));
+        // a failed download is neither saved nor installed
+        string got = null, missing = "http://127.0.0.1:" + Scene.Port + "/apk/none.apk";
+        DownLoadTool.instance.LoadFile(missing, "2", path => got = path);
+        Scene.Wait(1);
+        Assert.Null(got);
+        Assert.False(File.Exists(DownLoadTool.GetSavePath(missing + "2", "2")));
     });
 
     // Job 24: code 200009 and a risky device both show the expired-user overlay and freeze time.
