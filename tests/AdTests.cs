@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 7 and jobs 25-28, 30: ads through the scripts and the AnyThink stand-in.
+// Ads through the scripts and the AnyThink stand-in.
 [Collection("Engine")]
 public class AdTests
 {
@@ -12,7 +12,6 @@ public class AdTests
     static JSONObject Json(string key, string value) { var j = new JSONObject(); j.AddField(key, value); return j; }
     static string Toast() => GameCtrl.GetInstance().canvas.GetComponentInChildren<ToastUI>().textContent.text;
 
-    // Job 25
     [Fact]
     public void RewardedVideoPaysOnlyWhenCompleteAndReloads()
     {
@@ -43,7 +42,7 @@ public class AdTests
         Assert.Equal(2, Count("AnyThink rewarded video show"));
     }
 
-    // Job 25 (issue 7: the route by position)
+    // The route by position
     [Theory]
     [InlineData("addenergy", "ad/rewardItem")]
     [InlineData("superhb", "ad/rewardSuper")]
@@ -57,7 +56,6 @@ public class AdTests
         Assert.Equal(1, GameManager.GetInstance().GetGameData().data.cur_ad_count);
     }
 
-    // Job 26
     [Fact]
     public void InterstitialEverySecondRequestCancellableFlowReturnsOnPanel()
     {
@@ -81,7 +79,7 @@ public class AdTests
         Assert.Equal(flows + 1, Count("AnyThink native show"));
     }
 
-    // Job 26 (issue 7: an interval of 0 shows on every request)
+    // An interval of 0 shows on every request
     [Fact]
     public void InterAdIntervalZeroShowsEveryRequest()
     {
@@ -93,7 +91,7 @@ public class AdTests
         Assert.Equal(3, closed);
     }
 
-    // Jobs 25, 26, 27 (issue 7: CloseAd's routing for closes the stand-in never reports, and a native close while one is ready)
+    // CloseAd's routing for closes the stand-in never reports, and a native close while one is ready
     [Fact]
     public void CloseAdRoutesByTypeAndCompletion()
     {
@@ -122,7 +120,6 @@ public class AdTests
         Assert.Equal((native, full), (Count("AnyThink native load flow_placement"), Count("load fullvideo_placement")));
     }
 
-    // Job 27
     [Fact]
     public void FlowAdCloseButtonAndKwadImpressionLocksPassButtons()
     {
@@ -147,7 +144,7 @@ public class AdTests
         Assert.True(close.activeSelf);
     }
 
-    // Job 27 (issue 7: ShowFlowAd's three cases)
+    // ShowFlowAd's three cases
     [Fact]
     public void ShowFlowAdNativeElseBannerMidScreenElseLoadsBoth()
     {
@@ -174,7 +171,6 @@ public class AdTests
         Assert.True(ads.flowAd.AdvPlaIsRead());
     }
 
-    // Job 28
     [Fact]
     public void FullScreenVideoCompleteAndIncomplete()
     {
@@ -199,7 +195,7 @@ public class AdTests
         Assert.Equal(loads + 1, Count("AnyThink interstitial load inter_placement"));
     }
 
-    // Job 30 (and AdLoaderBase's first-of-the-day reset)
+    // eCPM configs downloaded; loads carry their group, and AdLoaderBase resets on the first load of the day
     [Fact]
     public void EcpmConfigsDownloadedAndRewardLoadsCarryTheirGroup()
     {
@@ -224,7 +220,7 @@ public class AdTests
         Assert.Equal(0, SharedPreUtils.GetInstance().getInt("request_ad_num_REWARD_VIDEO"));
     }
 
-    // Job 30 (issue 7: EcpmGroupBase's start, up, down and time-step groups on a small config, from level 0 too)
+    // EcpmGroupBase's start, up, down and time-step groups on a small config, from level 0 too
     [Fact]
     public void EcpmGroupsStartUpDownAndTimeStep()
     {

@@ -5,7 +5,7 @@ using AnyThinkAds.Api;
 using UnityEngine;
 using Xunit;
 
-// Issue 5 (the Android side) and jobs 20, 29, 31, 32, 40.
+// The Android side: WeChat login, native messages, black box, news rewards, ad events, head icon.
 [Collection("Engine")]
 public class AndroidSideTests
 {
@@ -28,7 +28,7 @@ public class AndroidSideTests
         Scene.Wait(2);
     }
 
-    // Job 2 (issue 5): LoginWX raises WX_LOGIN_SUCCESS with the bridge's code, which user/wxbind sends.
+    // LoginWX raises WX_LOGIN_SUCCESS with the bridge's code, which user/wxbind sends.
     [Fact]
     public void LoginWXRaisesSuccessWithTheCode()
     {
@@ -41,7 +41,7 @@ public class AndroidSideTests
         Assert.Equal(got["code"].str, Posted("user/wxbind")["code"].str);
     }
 
-    // Job 32 (issue 5): data or error to the handler by key, auto-remove, an unknown key throws.
+    // Data or error to the handler by key, auto-remove, an unknown key throws.
     [Fact]
     public void OnMessageReceiveDispatchesByKey()
     {
@@ -64,7 +64,7 @@ public class AndroidSideTests
         Assert.Equal(5, got.Count);
     }
 
-    // Job 31 (issue 5): the black box is stored when the SDK answers, sent with register and login, asked again every 30 s.
+    // The black box is stored when the SDK answers, sent with register and login, asked again every 30 s.
     [Fact]
     public void BlackBoxStoredSentAndAskedAgain()
     {
@@ -82,7 +82,7 @@ public class AndroidSideTests
         Assert.Equal(data.black_box, SharedPreUtils.GetInstance().getstring("black_box"));
     }
 
-    // Job 20 (issue 5): the app's AddAward "120_30" sets both totals and refreshes the counters.
+    // The app's AddAward "120_30" sets both totals and refreshes the counters.
     [Fact]
     public void AppAddAwardUpdatesTotalsAndCounters()
     {
@@ -95,7 +95,7 @@ public class AndroidSideTests
         Assert.Equal("0.00元", Main.redMoneyText.text);
     }
 
-    // Job 20 (issue 5): the news button opens the guide (first_news_award) the first time, its go button the feed with
+    // The news button opens the guide (first_news_award) the first time, its go button the feed with
     // the data model, and the feed's goHome refreshes the news count left.
     [Fact]
     public void NewsButtonGuideFeedAndBack()
@@ -121,7 +121,7 @@ public class AndroidSideTests
         Assert.Equal("2", Main.newsSurplusText.text);
     }
 
-    // Job 20: after the first award the news button opens the feed at once, as do the small-video button and the
+    // After the first award the news button opens the feed at once, as do the small-video button and the
     // HeavenWinYB popup; at rwardMax reads the news red dot hides.
     [Fact]
     public void NewsFeedAtOnceUntilNoneLeft()
@@ -140,7 +140,7 @@ public class AndroidSideTests
         Assert.False(Main.newsRedDot.activeSelf);
     }
 
-    // Job 29 (issue 5): a rewarded video's show reports ad/adevent (its trace id, platform name, price), the
+    // A rewarded video's show reports ad/adevent (its trace id, platform name, price), the
     // analytics event with the device fields, and SNCC.
     [Fact]
     public void VideoShowReportsAdEventAnalyticsAndSNCC()
@@ -161,7 +161,7 @@ public class AndroidSideTests
         Assert.True(Scene.Logged("[SNCC] show"));
     }
 
-    // Job 29: each ad type's event carries that type's trace id.
+    // Each ad type's event carries that type's trace id.
     [Fact]
     public void AdEventTraceIdByAdType()
     {
@@ -177,7 +177,7 @@ public class AndroidSideTests
         }
     }
 
-    // Job 40: after login the player's avatar URL becomes the head icon's sprite.
+    // After login the player's avatar URL becomes the head icon's sprite.
     [Fact]
     public void AvatarBecomesHeadIcon()
     {

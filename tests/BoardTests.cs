@@ -37,7 +37,6 @@ public class BoardTests
         Scene.Wait(2.5f);
     }
 
-    // Job 5
     [Fact]
     public void BoardTappedGroupClearsScoresAndCollapses()
     {
@@ -60,7 +59,6 @@ public class BoardTests
         Assert.Equal(new Vector3(-467.5f, -468.5f, 0), fell.transform.localPosition);
     }
 
-    // Job 6
     [Fact]
     public void BoardLevelEndAddsBonusRaisesLevelThenPopupAndPass()
     {
@@ -95,7 +93,7 @@ public class BoardTests
         Assert.Equal(8, Gm.lv);
     }
 
-    // Job 6: 10+ tiles left give no bonus; a score under the target keeps the level, no popup, and continue replays it
+    // 10+ tiles left give no bonus; a score under the target keeps the level, no popup, and continue replays it
     [Fact]
     public void BoardLevelEndBelowTargetKeepsLevel()
     {
@@ -115,7 +113,6 @@ public class BoardTests
         Assert.Equal((energy - 1, 0, 100), (Gm.energy, Gm.score, Gm.starGrid.childCount));
     }
 
-    // Job 7
     [Fact]
     public void BoardPassPanelNextLevelNoEnergyVideoAndReceive()
     {
@@ -163,7 +160,6 @@ public class BoardTests
         Assert.Equal(100, Gm.HaveStar());
     }
 
-    // Job 8
     [Fact]
     public void BoardEnergyRegenAddButtonAndContinue()
     {
@@ -188,7 +184,6 @@ public class BoardTests
         Assert.Equal(5, SharedPreUtils.GetInstance().getInt("cur_energy", 0));
     }
 
-    // Job 9
     [Fact]
     public void BoardTutorialStepsThenNewPlayerPacket()
     {
@@ -227,7 +222,6 @@ public class BoardTests
         Assert.Equal("x 3000", popup.textReceiveNum.text);
     }
 
-    // Job 10
     [Fact]
     public void BoardRedPacketKindsVideoPositionsGiveUpAndDailyLogin()
     {
@@ -262,7 +256,6 @@ public class BoardTests
         Assert.False(packet.gameObject.activeSelf);
     }
 
-    // Job 11
     [Fact]
     public void BoardReceivePopupLayoutsSureAndCounters()
     {

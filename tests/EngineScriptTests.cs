@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 3's scripts built alone (inactive root, then activated) and jobs 36-38.
+// Scripts built alone (inactive root, then activated): frame order, pool, effects, buttons and list items.
 [Collection("Engine")]
 public class EngineScriptTests
 {
@@ -18,7 +18,7 @@ public class EngineScriptTests
     static GameObject Child(GameObject parent, string name) { var go = new GameObject(name); go.transform.SetParent(parent.transform, false); return go; }
     static GameObject EnergyPrefab(GameObject root) { var p = Child(root, "Prefabs"); p.SetActive(false); return Add<Energy>(p, "Energy").gameObject; }
 
-    // Issue 3 (frame order) and job 38 (HorseRaceLamp): Awake/OnEnable on activation, Start next frame before Update, then Invoke, tween, coroutine.
+    // Frame order and HorseRaceLamp: Awake/OnEnable on activation, Start next frame before Update, then Invoke, tween, coroutine.
     [Fact]
     public void EngineScriptLifecycleOrderAndHorseRaceLampDraw()
     {
@@ -52,7 +52,7 @@ public class EngineScriptTests
         Assert.Equal(400, lamp.HaloImgTransform.position.x);
     }
 
-    // Job 36 (issue 3): preload, get from the pool or new once the free ones are out (a preloaded piece is queued once),
+    // Preload, get from the pool or new once the free ones are out (a preloaded piece is queued once),
     // Energy's return 2 s after enable, MaxCount 0 destroys after t.
     [Fact]
     public void EngineScriptObjectPoolWithEnergy()
@@ -90,7 +90,7 @@ public class EngineScriptTests
         Assert.True(a == null);
     }
 
-    // Job 38 (issue 3): ButtonClickInterval locks its button after a tap, frees it after 1.5 s of scaled time, and on disable.
+    // ButtonClickInterval locks its button after a tap, frees it after 1.5 s of scaled time, and on disable.
     [Fact]
     public void EngineScriptButtonClickIntervalWaitsOnScaledTime()
     {
@@ -115,7 +115,7 @@ public class EngineScriptTests
         Assert.True(btn.interactable);
     }
 
-    // Job 38 (issue 3): TurntableButton's ring spins and its dot pulses (two beats, 2 s rest) until stopped; TurntableLight's sprite by colour.
+    // TurntableButton's ring spins and its dot pulses (two beats, 2 s rest) until stopped; TurntableLight's sprite by colour.
     [Fact]
     public void EngineScriptTurntableButtonAnimationsAndLight()
     {
@@ -148,7 +148,7 @@ public class EngineScriptTests
         Assert.Same(light.lightRS, light.GetComponent<Image>().sprite);
     }
 
-    // Job 30 (issue 3): a download that fails leaves each EcpmDataMgr config null and logs it.
+    // A download that fails leaves each EcpmDataMgr config null and logs it.
     [Fact]
     public void EngineScriptEcpmConfigsStayNullWhenDownloadFails()
     {
@@ -170,7 +170,7 @@ public class EngineScriptTests
         finally { Environment.SetEnvironmentVariable("UNITY_HOST_ALIASES", old); }
     }
 
-    // Job 37: energy pieces from the pool and back, flying coin, "+N" text, the removal effect's colour by each tile's tag.
+    // Energy pieces from the pool and back, flying coin, "+N" text, the removal effect's colour by each tile's tag.
     [Fact]
     public void EngineScriptEffectsThroughScene()
     {
@@ -217,7 +217,7 @@ public class EngineScriptTests
 
     class Picker : IOnClickCashItem { public CashItemInfo Picked; public void OnClickClockInCashItem(CashItemInfo info) => Picked = info; }
 
-    // Job 38: the list items ClockInCashItem, CashRecordItem and TurntableRecordItem fed with their data.
+    // The list items ClockInCashItem, CashRecordItem and TurntableRecordItem fed with their data.
     [Fact]
     public void EngineScriptListItemsShowTheirData()
     {

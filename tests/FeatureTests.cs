@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 3, 12-19, 23, 39: screens, rewards and panels of a logged-in player.
+// Screens, rewards and panels of a logged-in player.
 [Collection("Engine")]
 public class FeatureTests
 {
@@ -16,7 +16,6 @@ public class FeatureTests
     static int PopupGold => int.Parse(Text("Canvas/ReceiveCompleteUI/goldBullionText").Substring(2));
     static void Sure() { Scene.Wait(1.1f); Scene.Run("click Canvas/ReceiveCompleteUI/sureBtn"); Scene.Wait(1.5f); }
 
-    // Job 3
     [Fact]
     public void FeatureAgreementAndPrivacyOpenFromLoginWithGameName()
     {
@@ -35,7 +34,6 @@ public class FeatureTests
         Assert.True(Scene.Find("Canvas/WXLoadingUI").activeSelf);
     }
 
-    // Job 12
     [Fact]
     public void FeatureWheelSpinTurnsToRewardSlotAndOpensPopup()
     {
@@ -59,7 +57,6 @@ public class FeatureTests
         Assert.Equal("转盘次数已用完！！！", Toast);
     }
 
-    // Job 13
     [Fact]
     public void FeatureOnlineRewardVideoPopupCooldownAndDailyLimit()
     {
@@ -85,7 +82,6 @@ public class FeatureTests
         Assert.Equal(1, Count("PostRequest, url: ad/reward"));
     }
 
-    // Job 14
     [Fact]
     public void FeatureBubbleShowsClaimedHidesRestartsAndOpensWindfall()
     {
@@ -114,7 +110,7 @@ public class FeatureTests
         Assert.True(bubble.activeSelf);
     }
 
-    // Job 14: a second reset starts the countdowns over; the last two bubbles each show and are taken in their own place
+    // A second reset starts the countdowns over; the last two bubbles each show and are taken in their own place
     [Fact]
     public void FeatureBubbleResetAndLastBubbles()
     {
@@ -137,7 +133,6 @@ public class FeatureTests
         Assert.False(Bubble(1).activeSelf);
     }
 
-    // Job 15
     [Fact]
     public void FeatureWindfallGoldWithoutVideoAndTimedRedPacket()
     {
@@ -168,7 +163,6 @@ public class FeatureTests
         Assert.Same(packet.titleSpriteArr[1], packet.titleImg.sprite);
     }
 
-    // Job 16
     [Fact]
     public void FeatureSpeedUpTapsActByFingerTapState()
     {
@@ -223,7 +217,6 @@ public class FeatureTests
         Assert.True(hand.activeSelf);
     }
 
-    // Job 17
     [Fact]
     public void FeatureSuperRedPacketProgressToastsAndVideo()
     {
@@ -263,7 +256,6 @@ public class FeatureTests
         Assert.False(Ctrl.superHBUI.activeSelf);
     }
 
-    // Job 18
     [Fact]
     public void FeatureMoneyCountersCashScreenAndTargetLevels()
     {
@@ -290,7 +282,6 @@ public class FeatureTests
         Assert.Equal("再过<color=#ffdd00>3关</color>即可提现<color=#ffdd00>0.3元</color>", Text("Canvas/MainUI/currentSelectTips"));
     }
 
-    // Job 19
     [Fact]
     public void FeatureTipButtonsByCodeAndWatchVideo()
     {
@@ -315,7 +306,6 @@ public class FeatureTests
         Assert.False(Ctrl.tipUI.activeSelf);
     }
 
-    // Job 23
     [Fact]
     public void FeatureToastTitleAndOneAtATime()
     {
@@ -335,7 +325,6 @@ public class FeatureTests
         Assert.True(toast.textContent == null);
     }
 
-    // Job 39
     [Fact]
     public void FeaturePanelsOpenAndCloseWithHasOpenSomeUI()
     {
@@ -372,7 +361,7 @@ public class FeatureTests
         Assert.Empty(Scene.Errors);
     }
 
-    // Job 39: the Handlers registry and CheckAddListenerInsterAD
+    // The Handlers registry and CheckAddListenerInsterAD
     [Fact]
     public void FeatureHandlersRegistryAndInterstitialListener()
     {

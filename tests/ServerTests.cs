@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6 (the server stand-in) and jobs 4, 17, 21, 22, 24, 25, 33, 34, 35.
+// Requests through the server stand-in, review mode, update, expired user, AES and the daily reset.
 [Collection("Engine")]
 public class ServerTests
 {
@@ -32,7 +32,7 @@ public class ServerTests
         try { body(); } finally { Environment.SetEnvironmentVariable(name, old); }
     }
 
-    // Issue 6, job 33: Request's outcomes (data, code+msg, no server) and the helpers' bodies.
+    // Request's outcomes (data, code+msg, no server) and the helpers' bodies.
     [Fact]
     public void RequestOutcomesAndHelperBodies()
     {
@@ -73,7 +73,7 @@ public class ServerTests
         Assert.Contains("\"appver\":\"1.0.0\"", Sent("user/login"));
     }
 
-    // Issue 6, job 25: past the daily limit the server answers 200007, which blocks later videos.
+    // Past the daily limit the server answers 200007, which blocks later videos.
     [Fact]
     public void VideoLimitSetsPassVideoLimit()
     {
@@ -87,7 +87,7 @@ public class ServerTests
         Assert.Equal("视频观看已达上限，请明天再播！", Toast());
     }
 
-    // Issue 6: game data patched in one session is read back at the next login.
+    // Game data patched in one session is read back at the next login.
     [Fact]
     public void PatchedGameDataReadBackAtNextLogin()
     {
@@ -105,7 +105,7 @@ public class ServerTests
         Assert.Equal("3/5", Scene.Get<Text>("Canvas/MainUI/energyText").text);
     }
 
-    // Issue 6, job 17: super packet progress, then nothing once today's packet is taken.
+    // Super packet progress, then nothing once today's packet is taken.
     [Fact]
     public void SuperPacketProgressThenTakenToday()
     {
@@ -124,7 +124,7 @@ public class ServerTests
         Assert.Equal("", hb.GetSuperTextShow());
     }
 
-    // Issue 6, job 22: the real-name form toasts its checks in order, shows tips without the agreement, then posts.
+    // The real-name form toasts its checks in order, shows tips without the agreement, then posts.
     [Fact]
     public void CertificationChecksThenPosts()
     {
@@ -159,7 +159,7 @@ public class ServerTests
         Assert.False(Scene.Find(P).activeSelf);
     }
 
-    // Job 4: review mode (promotion off) hides money features, drops requests, plays from local storage; LoginUI quits or starts a local game.
+    // Review mode (promotion off) hides money features, drops requests, plays from local storage; LoginUI quits or starts a local game.
     [Fact]
     public void ReviewModePlaysLocally() => WithEnv("GAME_SERVER_REVIEW", "1", () =>
     {
@@ -187,7 +187,7 @@ public class ServerTests
         Assert.False(Scene.Find("Canvas/LoginUI").activeSelf);
     });
 
-    // Job 21: an Appver header listing this version opens the update screen; download, install, link.
+    // An Appver header listing this version opens the update screen; download, install, link.
     [Fact]
     public void AppverOpensUpdateDownloadInstallLink() => WithEnv("GAME_SERVER_APPVER", "0.9.0,1.0.0", () =>
     {
@@ -213,7 +213,7 @@ public class ServerTests
         Assert.False(File.Exists(DownLoadTool.GetSavePath(missing + "2", "2")));
     });
 
-    // Job 24: code 200009 and a risky device both show the expired-user overlay and freeze time.
+    // Code 200009 and a risky device both show the expired-user overlay and freeze time.
     [Fact]
     public void ExpiredUserAndRiskyDeviceFreeze()
     {
@@ -236,7 +236,7 @@ public class ServerTests
         Assert.Equal(0f, Time.timeScale);
     }
 
-    // Job 34: AES-CBC round trip with a random IV in front; failures give null or "".
+    // AES-CBC round trip with a random IV in front; failures give null or "".
     [Fact]
     public void AesRoundTripAndFailures()
     {
@@ -253,7 +253,7 @@ public class ServerTests
         Assert.Null(NetAes.decrypte("%%%"));
     }
 
-    // Job 35: a new day zeroes the daily counters and the login flag; the same day keeps them.
+    // A new day zeroes the daily counters and the login flag; the same day keeps them.
     [Fact]
     public void NewDayResetsDailyCounters()
     {

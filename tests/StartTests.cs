@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 and 2 and the start issue's scene: load, register, login, level 1.
+// The start's scene: load, register, login, level 1.
 [Collection("Engine")]
 public class StartTests
 {
