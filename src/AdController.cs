@@ -15,40 +15,40 @@ public class AdController
 		this.fullScreenAd = new FullScreenAd();
 		this.bannerAd = new BannerAd();
 		// Registered once, because GetInstance only ever builds one instance.
-		EventBus.GetInstance().AddListener("--ad-close--", new Action<object>(this.CloseAd));
+		EventBus.GetInstance().AddListener("--ad-close--", this.CloseAd);
 	}
 
 	private void CloseAd(object obj)
 	{
-		JSONObject jsonobject = (JSONObject)obj;
-		if (!jsonobject.HasField("adType"))
+		JSONObject closeInfo = (JSONObject)obj;
+		if (!closeInfo.HasField("adType"))
 		{
 			return;
 		}
-		Debug.Log(jsonobject["adType"]);
+		Debug.Log(closeInfo["adType"]);
 		// ToString on a JSON string field keeps its quotes, so they are stripped before comparing.
-		if (jsonobject["adType"].ToString().Replace("\"", "") == "INTERSTITIAL")
+		if (closeInfo["adType"].ToString().Replace("\"", "") == "INTERSTITIAL")
 		{
 			// The callback fires only when is_complete reads "true". The interstitial reloads
 			// either way.
-			if (this.interCallBack != null && jsonobject["is_complete"].ToString().Replace("\"", "") == "true")
+			if (this.interCallBack != null && closeInfo["is_complete"].ToString().Replace("\"", "") == "true")
 			{
 				this.interCallBack();
 			}
 			this.interAd.LoadInterAd();
 		}
 		// The full-screen reload happens only when a callback was set.
-		if (jsonobject["adType"].ToString().Replace("\"", "") == "FULL_SCREEN_VIDEO" && this.fullScreenCallBack != null)
+		if (closeInfo["adType"].ToString().Replace("\"", "") == "FULL_SCREEN_VIDEO" && this.fullScreenCallBack != null)
 		{
-			this.fullScreenCallBack(jsonobject);
+			this.fullScreenCallBack(closeInfo);
 			this.fullScreenAd.LoadFullScreenAd();
 		}
-		if (jsonobject["adType"].ToString().Replace("\"", "") == "REWARD_VIDEO")
+		if (closeInfo["adType"].ToString().Replace("\"", "") == "REWARD_VIDEO")
 		{
 			// A missing or false is_complete counts as failure.
-			if (jsonobject.HasField("is_complete") && (bool)jsonobject["is_complete"] && this.rewardSuccessCallBack != null)
+			if (closeInfo.HasField("is_complete") && (bool)closeInfo["is_complete"] && this.rewardSuccessCallBack != null)
 			{
-				this.rewardSuccessCallBack(jsonobject);
+				this.rewardSuccessCallBack(closeInfo);
 			}
 			else if (this.rewardFailCallBack != null)
 			{
@@ -56,7 +56,7 @@ public class AdController
 			}
 		}
 		// The native ad reloads only when none is already ready.
-		if (jsonobject["adType"].ToString().Replace("\"", "") == "NATIVE" && !this.flowAd.AdvPlaIsRead())
+		if (closeInfo["adType"].ToString().Replace("\"", "") == "NATIVE" && !this.flowAd.AdvPlaIsRead())
 		{
 			this.flowAd.LoadFlowAd();
 		}

@@ -83,7 +83,7 @@ public class AdLoaderBase
 	{
 		// Stored as a float, so a value reloaded later can lose precision that the in-memory
 		// double keeps.
-		SharedPreUtils.GetInstance().putFloat(this.getLocalAdLoaderLastRealEcpmKey(), (float)Convert.ToDouble(lastRealEcpm));
+		SharedPreUtils.GetInstance().putFloat(this.getLocalAdLoaderLastRealEcpmKey(), (float)lastRealEcpm);
 		this.lastRealEcpm = lastRealEcpm;
 	}
 
@@ -91,7 +91,7 @@ public class AdLoaderBase
 	{
 		if (this.lastRealEcpm <= 0.0)
 		{
-			this.lastRealEcpm = (double)SharedPreUtils.GetInstance().getFloat(this.getLocalAdLoaderLastRealEcpmKey(), 0);
+			this.lastRealEcpm = SharedPreUtils.GetInstance().getFloat(this.getLocalAdLoaderLastRealEcpmKey(), 0);
 		}
 		return this.lastRealEcpm;
 	}
@@ -128,8 +128,7 @@ public class AdLoaderBase
 			// the last real eCPM.
 			if (!this.isLastLoadSuccess())
 			{
-				double last_group_name = (double)this.getLastEcpmGroupName();
-				result = groupBase.nextDownEcpmGroupName(ecpmLevel, last_group_name);
+				result = groupBase.nextDownEcpmGroupName(ecpmLevel, this.getLastEcpmGroupName());
 			}
 			else
 			{
@@ -146,39 +145,29 @@ public class AdLoaderBase
 
 	protected Dictionary<string, string> getLocalParams(EcpmGroupBase groupBase)
 	{
-		int num = this.getGroupName(groupBase);
-		int num2 = groupBase.nextEcpmGroupNameForTime(1, this.getLastRequestTime(), this.getLastEcpmGroupName());
+		int groupName = this.getGroupName(groupBase);
+		int timeGroupName = groupBase.nextEcpmGroupNameForTime(1, this.getLastRequestTime(), this.getLastEcpmGroupName());
 		// A positive time-based group overrides the one from getGroupName. That call may already
 		// have cleared stored state.
-		if (num2 > 0)
+		if (timeGroupName > 0)
 		{
-			num = num2;
+			groupName = timeGroupName;
 		}
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
+		Dictionary<string, string> localParams = new Dictionary<string, string>();
 		// A group of 0 or below means no grouping: the dictionary stays empty and the last group
 		// is not saved. Example: level 1 with group 3 gives {"level1": "3"}.
-		if (num > 0)
+		if (groupName > 0)
 		{
 			int ecpmLevel = this.getEcpmLevel();
-			dictionary.Add(string.Format("level{0}", ecpmLevel), num.ToString());
-			this.setLastEcpmGroupName(num);
-			Debug.Log(string.Concat(new object[]
-			{
-				"本次流量分组：level=",
-				ecpmLevel,
-				"类型=",
-				this.getAdType(),
-				",groupName=",
-				num,
-				",isLoadSuccess=",
-				this.isLastLoadSuccess().ToString()
-			}));
+			localParams.Add("level" + ecpmLevel, groupName.ToString());
+			this.setLastEcpmGroupName(groupName);
+			Debug.Log("本次流量分组：level=" + ecpmLevel + "类型=" + this.getAdType() + ",groupName=" + groupName + ",isLoadSuccess=" + this.isLastLoadSuccess());
 		}
 		else
 		{
 			Debug.Log("没有流量分组信息");
 		}
-		return dictionary;
+		return localParams;
 	}
 
 	private int getEcpmLevel()

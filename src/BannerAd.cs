@@ -7,8 +7,8 @@ public class BannerAd : AdLoaderBase, IPlatfromFeed
 	public bool AdvPlaIsRead()
 	{
 		// The SDK reports status as JSON; isReady must read exactly "true".
-		JSONObject jsonobject = new JSONObject(ATBannerAd.Instance.checkAdStatus(this.mPlacementId_BannerAd_all), -2, false, false);
-		return jsonobject != null && jsonobject.HasField("isReady") && jsonobject["isReady"].ToString() == "true";
+		JSONObject status = new JSONObject(ATBannerAd.Instance.checkAdStatus(this.mPlacementId_BannerAd_all));
+		return status != null && status.HasField("isReady") && status["isReady"].ToString() == "true";
 	}
 
 	public EnumClass.AdPlatfrom GetAdPlatfrom()

@@ -310,12 +310,12 @@ public class MySentManager:MonoBehaviour {
 					    (json) => {
 						    // 200000 is success; 200007 means the daily video limit was hit and
 						    // sets the flag checked at the start of ADVideo.
-						    if ((int)json["code"].i == 200000)
+						    if (json["code"].i == 200000)
 						    {
 								SuperHBManager.GetInstance().SendAdSuper();
 							    cbComplete?.Invoke(json["data"]);
 						    }
-						    else if ((int)json["code"].i == 200007)
+						    else if (json["code"].i == 200007)
 						    {
 							    GameManager.GetInstance ().is_pass_video_limit = true;
 							    GameCtrl.GetInstance().OpenToastUI(json["msg"].str);
@@ -335,12 +335,12 @@ public class MySentManager:MonoBehaviour {
                     PostRequest("ad/rewardItem", 
 					    res, 
 					    (json) => {
-						    if ((int)json["code"].i == 200000)
+						    if (json["code"].i == 200000)
 						    {
 								SuperHBManager.GetInstance().SendAdSuper();
 						    	cbComplete?.Invoke(json["data"]);
 						    }
-						    else if ((int)json["code"].i == 200007)
+						    else if (json["code"].i == 200007)
 						    {
 							    GameManager.GetInstance ().is_pass_video_limit = true;
 							    GameCtrl.GetInstance().OpenToastUI(json["msg"].str);
@@ -362,12 +362,12 @@ public class MySentManager:MonoBehaviour {
                     PostRequest("ad/rewardSuper", 
 					    res, 
 					    (json) => {
-						    if ((int)json["code"].i == 200000)
+						    if (json["code"].i == 200000)
 						    {
 								SuperHBManager.GetInstance().SendAdSuper();
 							    cbComplete?.Invoke(json["data"]);
 						    }
-						    else if ((int)json["code"].i == 200007)
+						    else if (json["code"].i == 200007)
 						    {
 							    GameManager.GetInstance ().is_pass_video_limit = true;
 							    GameCtrl.GetInstance().OpenToastUI(json["msg"].str);
@@ -436,14 +436,11 @@ public class MySentManager:MonoBehaviour {
             return false;
         }
 		if (adType.Equals(AdType.INTERSTITIAL)) {
-			bool avader = AdController.GetInstance ().interAd.AdvPlaIsRead ();
-			return avader;
+			return AdController.GetInstance ().interAd.AdvPlaIsRead ();
 		} else if (adType.Equals(AdType.NATIVE)) {
-			bool avader = AdController.GetInstance ().flowAd.AdvPlaIsRead ();
-			return avader;
+			return AdController.GetInstance ().flowAd.AdvPlaIsRead ();
 		} else if (adType.Equals(AdType.REWARD_VIDEO)) {
-			bool avader = AdController.GetInstance ().rewardAd.AdvPlaIsRead ();
-			return avader;
+			return AdController.GetInstance ().rewardAd.AdvPlaIsRead ();
 		}
 
 		return false;

@@ -31,7 +31,7 @@ public class RequestUtils
                 {
                     // Code 200009 emits "--user-exp--" first and then still calls cbFail, so
                     // listeners on both paths run.
-                    if ((int)res["code"].i == 200009)
+                    if (res["code"].i == 200009)
                     {
                         // 过期的
                         EventBus.GetInstance().Emit("--user-exp--");
@@ -57,7 +57,7 @@ public class RequestUtils
     public static void UserRegister(string url, Action<JSONObject> cbSuccess = null, Action<int, string> cbFail = null)
     {
         JSONObject json = new JSONObject();
-        JSONObject requestInfoJson = new JSONObject(MySentManager.GetInstance().GetReqBaseBean(), -2, false, false) ;
+        JSONObject requestInfoJson = new JSONObject(MySentManager.GetInstance().GetReqBaseBean());
         json.AddField("appcode", MySentManager.GetInstance().GetWxAppId());
         json.AddField("appver", requestInfoJson.HasField("version_name") ? requestInfoJson["version_name"].str : "");
         json.AddField("imei", requestInfoJson.HasField("imei") ? requestInfoJson["imei"].str : "");

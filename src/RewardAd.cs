@@ -29,7 +29,7 @@ public class RewardAd : AdLoaderBase, IPlatfromFeed
          */
     public ATCallbackInfo checkAdStatus()
     {
-        JSONObject status = new JSONObject(ATRewardedVideo.Instance.checkAdStatus(mPlacementId_RewardAd_all), -2, false, false);
+        JSONObject status = new JSONObject(ATRewardedVideo.Instance.checkAdStatus(mPlacementId_RewardAd_all));
         if (status == null || !status.HasField("isReady") || status["isReady"].ToString() != "true" || !status.HasField("adInfo"))
         {
             return null;
