@@ -85,10 +85,10 @@ public class FlowAd : AdLoaderBase, IPlatfromFeed
             string textColor = "#000000";
             int parentWidth = Screen.width;
             int parentHeight = Screen.height;
-            int width = (int)(Screen.width);
+            int width = Screen.width;
             int height = 0;
             int textSize = 20;
-            int parentX = (int)(parentWidth - width);
+            int parentX = parentWidth - width;
             int parentY = 0;
             if (posVirtical != 0)
             {
@@ -107,7 +107,7 @@ public class FlowAd : AdLoaderBase, IPlatfromFeed
             int adLogoParentX = 0;
             int adLogoParentY = 0;
             int adLogoWidth = Screen.width / 10;
-            int adLogoHeight = (int)height / 10;
+            int adLogoHeight = height / 10;
             int adLogoTextSize = 20;
             adConfig.adLogoProperty = new ATNativeItemProperty(adLogoParentX, adLogoParentY, adLogoWidth, adLogoHeight, backColor, textColor, adLogoTextSize);
 
@@ -115,16 +115,16 @@ public class FlowAd : AdLoaderBase, IPlatfromFeed
             int btParentX = 0;
             // Dividing by 1.3333334 puts the button at 75% of the view height, so with height/4 it
             // fills the bottom quarter.
-            int btParentY = (int)((height) / 1.3333334f);
-            int btWidth = (width);
-            int btHeight = (int)((height) / 4);
+            int btParentY = (int)(height / 1.3333334f);
+            int btWidth = width;
+            int btHeight = height / 4;
             int btTextSize = 20;
             adConfig.ctaButtonProperty = new ATNativeItemProperty(btParentX, btParentY, btWidth, btHeight, "#ff21bcab", "#ffffff", btTextSize);
 
 
             //desc（title）
-            int descParentX = (int)(width / 5);
-            int descParentY = (int)((height) / 2);
+            int descParentX = width / 5;
+            int descParentY = height / 2;
             // width/1.2857143 is 7/10 of the width; together with an x of width/5 the text and
             // image span from 20% to 90%.
             int descWidth = (int)(width / 1.2857143f);
@@ -133,7 +133,7 @@ public class FlowAd : AdLoaderBase, IPlatfromFeed
             adConfig.descProperty = new ATNativeItemProperty(descParentX, descParentY, descWidth, descHeight, backColor, "#777777", descTextSize);
 
             //main image
-            int mainImageParentX = (int)(width / 5);
+            int mainImageParentX = width / 5;
             int mainImageParentY = 0;
             int mainImageWidth = (int)(width / 1.2857143f);
             // height/2.0689654 is about 48% of the height, leaving room for the description
@@ -144,17 +144,17 @@ public class FlowAd : AdLoaderBase, IPlatfromFeed
 
             //ic
             int icParentX = 0;
-            int icParentY = (int)(height / 6);
-            int icWidth = (int)(width / 5);
-            int icHeight = (int)(height / 4);
+            int icParentY = height / 6;
+            int icWidth = width / 5;
+            int icHeight = height / 4;
             int icTextSize = 20;
             adConfig.appIconProperty = new ATNativeItemProperty(icParentX, icParentY, icWidth, icHeight, backColor, textColor, icTextSize);
 
             //title
             int titleParentX = 0;
-            int titleParentY = (int)(height / 3);
-            int titleWidth = (int)(width / 5);
-            int titleHeight = (int)(height / 4);
+            int titleParentY = height / 3;
+            int titleWidth = width / 5;
+            int titleHeight = height / 4;
             int titleTextSize = 17;
             adConfig.titleProperty = new ATNativeItemProperty(titleParentX, titleParentY, titleWidth, titleHeight, backColor, textColor, titleTextSize);
 

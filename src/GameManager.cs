@@ -344,9 +344,9 @@ public class GameManager : MonoBehaviour
             CloseLoading();
             return;
         }
-        RequestUtils.GameGetConf("game/getConf", (err) =>
+        RequestUtils.GameGetConf("game/getConf", (confData) =>
         {
-            gameData.config = JsonUtility.FromJson<GameData.Config>(err["conf"].ToString().Replace("\"[", "[").Replace("]\"", "]"));
+            gameData.config = JsonUtility.FromJson<GameData.Config>(confData["conf"].ToString().Replace("\"[", "[").Replace("]\"", "]"));
 
             gameData.config.wheel_limit= 20;
             gameData.config.red_max_limit = 969345;
@@ -355,14 +355,14 @@ public class GameManager : MonoBehaviour
             {
                 energy = gameData.config.energy_limit;
             }
-            var finger_tap = err["finger_tap"].ToString().Replace("\"", "").Split('.');
+            var finger_tap = confData["finger_tap"].ToString().Replace("\"", "").Split('.');
 
             for (int i = 0; i < finger_tap.Length; i++)
             {
                 var reward = new ReceiveRewards();
-                if (finger_tap[i].Split(',')[0].ToString().Replace("\"", "").Contains("-"))
+                if (finger_tap[i].Split(',')[0].Replace("\"", "").Contains("-"))
                 {
-                    reward.rewards = UnityEngine.Random.Range(int.Parse(finger_tap[i].Split(',')[0].ToString().Replace("\"", "").Split('-')[0]), int.Parse(finger_tap[i].Split(',')[0].ToString().Replace("\"", "").Split('-')[1]) + 1);
+                    reward.rewards = UnityEngine.Random.Range(int.Parse(finger_tap[i].Split(',')[0].Replace("\"", "").Split('-')[0]), int.Parse(finger_tap[i].Split(',')[0].Replace("\"", "").Split('-')[1]) + 1);
                 }
                 else
                 {
@@ -372,16 +372,16 @@ public class GameManager : MonoBehaviour
                 if (finger_tap[i].Split(',').Length > 2)
                 {
                     var list = new List<int>();
-                    list.Add(int.Parse(finger_tap[i].Split(',')[1].ToString().Replace("\"", "").Split('-')[1]));
-                    list.Add(int.Parse(finger_tap[i].Split(',')[2].ToString().Replace("\"", "").Split('-')[1]));
+                    list.Add(int.Parse(finger_tap[i].Split(',')[1].Replace("\"", "").Split('-')[1]));
+                    list.Add(int.Parse(finger_tap[i].Split(',')[2].Replace("\"", "").Split('-')[1]));
                     var index = Constant.GetIndex(list);
-                    reward.acc_tips_state = int.Parse(finger_tap[i].Split(',')[index + 1].ToString().Replace("\"", "").Split('-')[0]);
+                    reward.acc_tips_state = int.Parse(finger_tap[i].Split(',')[index + 1].Replace("\"", "").Split('-')[0]);
                 }
                 else
                 {
-                    if (UnityEngine.Random.Range(0, 100) < int.Parse(finger_tap[i].Split(',')[1].ToString().Replace("\"", "").Split('-')[1]))
+                    if (UnityEngine.Random.Range(0, 100) < int.Parse(finger_tap[i].Split(',')[1].Replace("\"", "").Split('-')[1]))
                     {
-                        reward.acc_tips_state = int.Parse(finger_tap[i].Split(',')[1].ToString().Replace("\"", "").Split('-')[0]);
+                        reward.acc_tips_state = int.Parse(finger_tap[i].Split(',')[1].Replace("\"", "").Split('-')[0]);
                     }
                 }
 
@@ -389,7 +389,7 @@ public class GameManager : MonoBehaviour
             }
             AccelerateManager.GetInstance().InitPopupReward(false);
 
-            var wheel_term = err["wheel_term"].ToString().Replace("\"", "").Split(',');
+            var wheel_term = confData["wheel_term"].ToString().Replace("\"", "").Split(',');
             for (int i = 0; i < wheel_term.Length; i++)
             {
                 var obj = new GameData.Wheel();
@@ -398,17 +398,17 @@ public class GameManager : MonoBehaviour
                 gameData.wheel_term.Add(obj);
             }
 
-            var ratio = err["ratio"].ToString().Replace("\"", "").Split(',');
+            var ratio = confData["ratio"].ToString().Replace("\"", "").Split(',');
             for (int i = 0; i < ratio.Length; i++)
             {
                 CashDataManager.GetInstance().ratio.Add(float.Parse(ratio[i]));
             }
 
-            GetGameData().bdConfig = JsonUtility.FromJson<GameData.OtherConfig>(err["bdConfig"].str.Replace("\\", ""));
+            GetGameData().bdConfig = JsonUtility.FromJson<GameData.OtherConfig>(confData["bdConfig"].str.Replace("\\", ""));
 
             InformationManager.tooltipNumModel = new InformationManager.InformationTooltipNumModel();
 
-            CoerceUpdate.DownLoadApkUrl = err["ver_url"].ToString().Replace("\"", "");
+            CoerceUpdate.DownLoadApkUrl = confData["ver_url"].ToString().Replace("\"", "");
             CloseLoading();
             EventBus.GetInstance().Emit("--reset-redpacket-time--");
             EventBus.GetInstance().Emit("--refresh-energy--");

@@ -582,13 +582,13 @@ public class MainUI : MonoBehaviour {
                 if (GameManager.GetInstance().GetGameData().data.fake_packet < GameManager.GetInstance().GetGameData().config.red_max_limit)
                 {
 
-                    GameCtrl.GetInstance().OpenReceiveUI(0.ToString(), GameManager.GetInstance().GetGameData().config.red_reward.ToString(), false, () =>{
+                    GameCtrl.GetInstance().OpenReceiveUI("0", GameManager.GetInstance().GetGameData().config.red_reward.ToString(), false, () =>{
                         GameCtrl.GetInstance().OpenPassUI(1);
                     }, true);
                 }
                 else
                 {
-                    GameCtrl.GetInstance().OpenReceiveUI(GameManager.GetInstance().GetGameData().config.gold_reward.ToString(), 0.ToString(), false, () => {
+                    GameCtrl.GetInstance().OpenReceiveUI(GameManager.GetInstance().GetGameData().config.gold_reward.ToString(), "0", false, () => {
                         GameCtrl.GetInstance().OpenPassUI(1);
                     }, true);
                 }
@@ -616,7 +616,7 @@ public class MainUI : MonoBehaviour {
             currentSelectTips.color = new Color32(255, 255, 255, 255);
             LeanTween.alphaText(currentSelectTips.rectTransform, 0.0f, 1);
         }
-        LeanTween.value(curLvScroll.gameObject, curLvScroll.size, (float)System.Convert.ToDouble(GameManager.GetInstance().score) / LevelDataMgr.GetInstance().maxLvScore, 1f).setOnUpdate((float val) => { curLvScroll.size = val; });
+        LeanTween.value(curLvScroll.gameObject, curLvScroll.size, (float)GameManager.GetInstance().score / LevelDataMgr.GetInstance().maxLvScore, 1f).setOnUpdate((float val) => { curLvScroll.size = val; });
     }
 
     /// <summary>
@@ -668,7 +668,7 @@ public class MainUI : MonoBehaviour {
     /// </summary>
     public void InitMidData(object lv)
     {
-        InitLevelData((int)lv);
+        InitLevelData(lv);
         if ((int)lv == 1)
         {
             curLvScroll.size = 0;

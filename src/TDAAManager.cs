@@ -27,7 +27,7 @@ public class TDAAManager
             imei2 = DataInfo.HasField("imei1") ? DataInfo["imei1"].str : "",
             oaid = DataInfo.HasField("oaid") ? DataInfo["oaid"].str : "",
             idfa = DataInfo.HasField("idfa") ? DataInfo["idfa"].str : "",
-            os = DataInfo.HasField("os") ? DataInfo["os"].str : 1.ToString(),
+            os = DataInfo.HasField("os") ? DataInfo["os"].str : "1",
             osv = DataInfo.HasField("os_version") ? DataInfo["os_version"].str : "",
             td_device_id = DataInfo.HasField("device_id") ? DataInfo["device_id"].str : "",
             brand = DataInfo.HasField("brand") ? DataInfo["brand"].str : "",

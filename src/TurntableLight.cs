@@ -1,4 +1,8 @@
-using System.Collections; using System.Collections.Generic; using UnityEngine;using UnityEngine.UI;/// <summary>
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+/// <summary>
 /// 转盘灯 
 /// </summary>
 public class TurntableLight:MonoBehaviour{
@@ -13,16 +17,16 @@ public class TurntableLight:MonoBehaviour{
 	public Sprite lightYS;
 	public Sprite lightRS;
 	public void ShowColor(int n) {
-		Image tt = this.transform.GetComponent<Image>();
+		Image image = this.transform.GetComponent<Image>();
 		switch (n) {
 			case (int)enumLightColor.w:
-				tt.sprite = lightWS;
+				image.sprite = lightWS;
 				break;
 			case (int)enumLightColor.y:
-				tt.sprite = lightYS;
+				image.sprite = lightYS;
 				break;
 			case (int)enumLightColor.r:
-				tt.sprite = lightRS;
+				image.sprite = lightRS;
 				break;
 		}
 	}

@@ -58,7 +58,7 @@ public class WindFallUI : MonoBehaviour
 
     private void OnClickGetBtn()
     {
-        GameCtrl.GetInstance().OpenReceiveUI(num.ToString(), 0.ToString(), false, null, true);
+        GameCtrl.GetInstance().OpenReceiveUI(num.ToString(), "0", false, null, true);
         GameCtrl.GetInstance().CloseWindFullUI();
         MySentManager.GetInstance().HideFlowAd("");
     }
