@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
-using PersonalWeixin;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Networking;
 using System.Runtime.InteropServices;
-using WindFall;
 using static EnumClass;
 
 public class MySentManager:MonoBehaviour {
