@@ -31,7 +31,7 @@ public class AndroidUICallUnity : MonoBehaviour
         // The refresh waits 0.3 seconds before emitting the money and user events.
         yield return new WaitForSeconds(0.3f);
         Debug.Log("shuaxinbfdsaffsdffffffffffff");
-        EventBus.GetInstance().Emit("--refresh-money-count--", null);
+        EventBus.GetInstance().Emit("--refresh-money-count--");
         EventBus.GetInstance().Emit(EventDef.UPDATE_USER_REAL, GameManager.GetInstance().GetGameData().data.total_packet);
 
     }

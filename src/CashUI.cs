@@ -11,7 +11,7 @@ public class CashUI : MonoBehaviour
     {
         btnSettings.gameObject.SetActive(false);
         backBtn.onClick.AddListener(OnClickBackBtn);
-        LeanTween.delayedCall(0.6f,() => { MySentManager.GetInstance().ShowInsterAd(""); }); //展示插屏
+        LeanTween.delayedCall(0.6f,() => { MySentManager.GetInstance().ShowInsterAd(); }); //展示插屏
     }
     private void OnClickBackBtn()
     {

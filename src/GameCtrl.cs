@@ -141,7 +141,7 @@ public class GameCtrl : MonoBehaviour
         // Waits a fixed 0.6 seconds, then requests an interstitial with an empty position.
         LeanTween.delayedCall(0.6f, () =>
         {
-            MySentManager.GetInstance().ShowInsterAd("");
+            MySentManager.GetInstance().ShowInsterAd();
         });
     }
     /// <summary>
@@ -165,7 +165,7 @@ public class GameCtrl : MonoBehaviour
         Debug.Log("passUI ShowInsterAd" + pos);
         if (string.IsNullOrEmpty(pos))
         {
-            MySentManager.GetInstance().ShowInsterAd("");
+            MySentManager.GetInstance().ShowInsterAd();
         }
         else
         {
@@ -485,18 +485,18 @@ public class GameCtrl : MonoBehaviour
     /// <summary>
     /// 关闭吐司界面
     /// </summary>
-    public void CloseToastUI(GameObject obj)
+    public void CloseToastUI(GameObject toast)
     {
-        Destroy(obj);
+        Destroy(toast);
     }
     /// <summary>
     /// 打开领取奖励界面
     /// </summary>
-    public void OpenReceiveUI(string jo, string fake, bool isWatchVideo = false, System.Action action = null, bool isSpecial = true)
+    public void OpenReceiveUI(string priceText, string fake, bool isWatchVideo = false, System.Action action = null, bool isSpecial = true)
     {
         // Opened before Init, so Init can close it again when both amounts are zero.
         receiveCompleteUI.SetActive(true);
-        receiveCompleteUI.GetComponent<ReceiveCompleteUI>().Init(jo, fake, isWatchVideo, action, isSpecial);
+        receiveCompleteUI.GetComponent<ReceiveCompleteUI>().Init(priceText, fake, isWatchVideo, action, isSpecial);
         Debug.Log("receiveCompleteUI" + true);
     }
     /// <summary>

@@ -119,9 +119,9 @@ public class GameManager : MonoBehaviour
             GameCtrl.GetInstance().GetLoadingVersionText();
 
             #if UNITY_ANDROID
-            AndroidJavaClass unity_object = new AndroidJavaClass("com.talnetor.game.Unity.UnityBridge");
-            riskCallback ss = new riskCallback(userExp, () => { });
-            unity_object.CallStatic("IsRiskUser", ss);
+            AndroidJavaClass bridge = new AndroidJavaClass("com.talnetor.game.Unity.UnityBridge");
+            riskCallback riskCb = new riskCallback(userExp, () => { });
+            bridge.CallStatic("IsRiskUser", riskCb);
 
             #endif
 
@@ -392,10 +392,10 @@ public class GameManager : MonoBehaviour
             var wheel_term = confData["wheel_term"].ToString().Replace("\"", "").Split(',');
             for (int i = 0; i < wheel_term.Length; i++)
             {
-                var obj = new GameData.Wheel();
-                obj.downValue = int.Parse(wheel_term[i].Split('-')[0]);
-                obj.upValue = int.Parse(wheel_term[i].Split('-')[1]);
-                gameData.wheel_term.Add(obj);
+                var wheel = new GameData.Wheel();
+                wheel.downValue = int.Parse(wheel_term[i].Split('-')[0]);
+                wheel.upValue = int.Parse(wheel_term[i].Split('-')[1]);
+                gameData.wheel_term.Add(wheel);
             }
 
             var ratio = confData["ratio"].ToString().Replace("\"", "").Split(',');
@@ -423,37 +423,37 @@ public class GameManager : MonoBehaviour
 
     private void EditorInitData()
     {
-        JSONObject j = new JSONObject(Resources.Load<TextAsset>("Data/config").ToString().Replace("\"[", "[").Replace("]\"", "]"));
-        gameData.config = JsonUtility.FromJson<GameData.Config>(j.ToString());
+        JSONObject configJson = new JSONObject(Resources.Load<TextAsset>("Data/config").ToString().Replace("\"[", "[").Replace("]\"", "]"));
+        gameData.config = JsonUtility.FromJson<GameData.Config>(configJson.ToString());
 
 
-        JSONObject j1 = new JSONObject(Resources.Load<TextAsset>("Data/finger_tap").ToString().Replace("\"[", "[").Replace("]\"", "]"));
+        JSONObject fingerTapJson = new JSONObject(Resources.Load<TextAsset>("Data/finger_tap").ToString().Replace("\"[", "[").Replace("]\"", "]"));
 
-        for (int i = 0; i < j1["finger_tap"].Count; i++)
+        for (int i = 0; i < fingerTapJson["finger_tap"].Count; i++)
         {
             var reward = new ReceiveRewards();
-            if (j1["finger_tap"][i][0].ToString().Replace("\"", "").Contains("-"))
+            if (fingerTapJson["finger_tap"][i][0].ToString().Replace("\"", "").Contains("-"))
             {
-                reward.rewards = UnityEngine.Random.Range(int.Parse(j1["finger_tap"][i][0].ToString().Replace("\"", "").Split('-')[0]), int.Parse(j1["finger_tap"][i][0].ToString().Replace("\"", "").Split('-')[1]) + 1);
+                reward.rewards = UnityEngine.Random.Range(int.Parse(fingerTapJson["finger_tap"][i][0].ToString().Replace("\"", "").Split('-')[0]), int.Parse(fingerTapJson["finger_tap"][i][0].ToString().Replace("\"", "").Split('-')[1]) + 1);
             }
             else
             {
-                reward.rewards = j1["finger_tap"][i][0].ToInt();
+                reward.rewards = fingerTapJson["finger_tap"][i][0].ToInt();
             }
 
-            if (j1["finger_tap"][i].list.Count > 2)
+            if (fingerTapJson["finger_tap"][i].list.Count > 2)
             {
                 var list = new List<int>();
-                list.Add(int.Parse(j1["finger_tap"][i][1].ToString().Replace("\"", "").Split('-')[1]));
-                list.Add(int.Parse(j1["finger_tap"][i][2].ToString().Replace("\"", "").Split('-')[1]));
+                list.Add(int.Parse(fingerTapJson["finger_tap"][i][1].ToString().Replace("\"", "").Split('-')[1]));
+                list.Add(int.Parse(fingerTapJson["finger_tap"][i][2].ToString().Replace("\"", "").Split('-')[1]));
                 var index = Constant.GetIndex(list);
-                reward.acc_tips_state = int.Parse(j1["finger_tap"][i][index + 1].ToString().Replace("\"", "").Split('-')[0]);
+                reward.acc_tips_state = int.Parse(fingerTapJson["finger_tap"][i][index + 1].ToString().Replace("\"", "").Split('-')[0]);
             }
             else
             {
-                if (UnityEngine.Random.Range(0, 100) <= int.Parse(j1["finger_tap"][i][1].ToString().Replace("\"", "").Split('-')[1]))
+                if (UnityEngine.Random.Range(0, 100) <= int.Parse(fingerTapJson["finger_tap"][i][1].ToString().Replace("\"", "").Split('-')[1]))
                 {
-                    reward.acc_tips_state = int.Parse(j1["finger_tap"][i][1].ToString().Replace("\"", "").Split('-')[0]);
+                    reward.acc_tips_state = int.Parse(fingerTapJson["finger_tap"][i][1].ToString().Replace("\"", "").Split('-')[0]);
                 }
             }
 
@@ -489,9 +489,9 @@ public class GameManager : MonoBehaviour
         energy--;
         SharedPreUtils.GetInstance().putInt("cur_energy", GameManager.GetInstance().energy);
         EventBus.GetInstance().Emit("--refresh-energy--");
-        JSONObject obj = new JSONObject();
-        obj.AddField("energy", energy);
-        RequestUtils.GamePatch("game/patchData", obj, null, null);
+        JSONObject data = new JSONObject();
+        data.AddField("energy", energy);
+        RequestUtils.GamePatch("game/patchData", data);
         score = 0;
         GameCtrl.instance.mainUI.SetActive(true);
         if (isApprove)
@@ -585,34 +585,34 @@ public class GameManager : MonoBehaviour
     // 随机颜色
     private GameObject GetRandomPrefab()
     {
-        int rom = UnityEngine.Random.Range(0, 2);
+        int colorIndex = UnityEngine.Random.Range(0, 2);
 
-        GameObject obj = redStarPrefab;
+        GameObject prefab = redStarPrefab;
 
-        if (rom == 0)
+        if (colorIndex == 0)
         {
-            obj = redStarPrefab;
+            prefab = redStarPrefab;
         }
-        else if (rom == 1)
+        else if (colorIndex == 1)
         {
-            obj = blueStarPrefab;
-
-        }
-        else if (rom == 2)
-        {
-            obj = yellowStarPrefab;
+            prefab = blueStarPrefab;
 
         }
-        else if (rom == 3)
+        else if (colorIndex == 2)
         {
-            obj = purpleStarPrefab;
-        }
-        else if (rom == 4)
-        {
-            obj = greenStarPrefab;
+            prefab = yellowStarPrefab;
 
         }
-        return obj;
+        else if (colorIndex == 3)
+        {
+            prefab = purpleStarPrefab;
+        }
+        else if (colorIndex == 4)
+        {
+            prefab = greenStarPrefab;
+
+        }
+        return prefab;
     }
 
     // 检查棋盘上是否存在可以点击的方块
@@ -733,21 +733,21 @@ public class GameManager : MonoBehaviour
     public void CheckVersionUpdate(string list)
     {
         Debug.Log("服务器版本号：" + list + "   本地版本号：" + gameData.data.version);
-        var state = false;
+        var needUpdate = false;
         if (!Constant.IsNullStr(CoerceUpdate.DownLoadApkUrl) &&!Constant.IsNullStr( list))
         {
-            var mmm = list.Split(',');
-            for (int i = 0; i < mmm.Length; i++)
+            var versions = list.Split(',');
+            for (int i = 0; i < versions.Length; i++)
             {
-                if (gameData.data.version == mmm[i])
+                if (gameData.data.version == versions[i])
                 {
-                    state = true;
+                    needUpdate = true;
                     break;
                 }
             }
         }
 
-        if (state)
+        if (needUpdate)
         {
             GameCtrl.GetInstance().OpenVersionUpdateUI();
         }

@@ -158,7 +158,7 @@ public class MainUI : MonoBehaviour {
     {
         if (SuperHBManager.GetInstance().TodayIsGetSuperHB == 1)
         {
-            GameCtrl.GetInstance().OpenToastUI("超级红包已领取，请明日再来！", "");
+            GameCtrl.GetInstance().OpenToastUI("超级红包已领取，请明日再来！");
             return;
         }
         GameCtrl.GetInstance().OpenSuperHBUI();
@@ -187,11 +187,11 @@ public class MainUI : MonoBehaviour {
         if (GameManager.GetInstance().energy > 0) {
             GameManager.GetInstance().energy--;
             SharedPreUtils.GetInstance().putInt("cur_energy", GameManager.GetInstance().energy);
-            EventBus.GetInstance().Emit("--refresh-energy--", null);
+            EventBus.GetInstance().Emit("--refresh-energy--");
 
             JSONObject data = new JSONObject();
             data.AddField("energy", GameManager.GetInstance().energy);
-            RequestUtils.GamePatch("game/patchData", data, null, null);       
+            RequestUtils.GamePatch("game/patchData", data);       
             InitMidData(GameManager.GetInstance().lv);
             contentObj.SetActive(false);
         } else {
@@ -232,7 +232,7 @@ public class MainUI : MonoBehaviour {
         }
         int finishCount = SuperHBManager.GetInstance().cur_finish_count;
         int totalCount = SuperHBManager.GetInstance().count;
-        progressImg.fillAmount = System.Convert.ToSingle(finishCount) / totalCount;
+        progressImg.fillAmount = (float)finishCount / totalCount;
         progressText.text = string.Format("{0}/{1}", finishCount > totalCount ? totalCount : finishCount, totalCount);
         getText.gameObject.SetActive(false);
     }
@@ -377,7 +377,7 @@ public class MainUI : MonoBehaviour {
     /// </summary>
     private void OnClickToReceiveBtn()
     {
-        Vector3 pos = accelerateEnergyPos.GetComponent<Transform>().position; ;
+        Vector3 pos = accelerateEnergyPos.GetComponent<Transform>().position;
         EffectsManager.GetInstance().PlayEnergyReleaseAni(pos);
         receiveScroll.gameObject.SetActive(true);
         LeanTween.cancel(receiveScroll.gameObject);
@@ -393,23 +393,23 @@ public class MainUI : MonoBehaviour {
         if (AccelerateManager.GetInstance().manual_add_energy_value == AccelerateManager.GetInstance().manual_random_value && !AccelerateManager.GetInstance().isGetReceiveReward)
         {
             AccelerateManager.GetInstance().isGetReceiveReward = true;
-            int newsCommonAdTipsState = 0;
+            int accTipsState = 0;
             if (AccelerateManager.GetInstance().CurReceoveRewards != null)
             {
-                newsCommonAdTipsState = AccelerateManager.GetInstance().CurReceoveRewards.acc_tips_state;
+                accTipsState = AccelerateManager.GetInstance().CurReceoveRewards.acc_tips_state;
             }
-            if (newsCommonAdTipsState == 3)
+            if (accTipsState == 3)
             {
-                MySentManager.GetInstance().ShowInsterAd("");
+                MySentManager.GetInstance().ShowInsterAd();
                 return;
             }
-            else if (newsCommonAdTipsState == 2)
+            else if (accTipsState == 2)
             {
                 int rewards = AccelerateManager.GetInstance().CurReceoveRewards.rewards;
                 EffectsManager.GetInstance().PlayFlyEggOrCoin(energyFlyObj.transform.position, false, () =>
                 {
                     GameManager.GetInstance().PlayCoinNumTextJumpAnimation(rewards, false, () => { });
-                    EffectsManager.GetInstance().PlayAddCoinTextEffect(rewards, false, null);
+                    EffectsManager.GetInstance().PlayAddCoinTextEffect(rewards);
 
                 });
 
@@ -419,7 +419,7 @@ public class MainUI : MonoBehaviour {
                     GameManager.GetInstance().GetGameData().data.total_packet = res["remain_packet"].ToInt();
                 }, (int errcode, string err) =>
                 {
-                    GameCtrl.GetInstance().OpenToastUI(err, "");
+                    GameCtrl.GetInstance().OpenToastUI(err);
                 });
             }
             else {
@@ -437,7 +437,7 @@ public class MainUI : MonoBehaviour {
                 EffectsManager.GetInstance().PlayFlyEggOrCoin(energyFlyObj.transform.position, false, () =>
                 {
                     GameManager.GetInstance().PlayCoinNumTextJumpAnimation(rewards, false, () => { });
-                    EffectsManager.GetInstance().PlayAddCoinTextEffect(rewards, false, null);
+                    EffectsManager.GetInstance().PlayAddCoinTextEffect(rewards);
 
                 });
                 RequestUtils.AdPacket("ad/packet", rewards, (JSONObject res) =>
@@ -446,7 +446,7 @@ public class MainUI : MonoBehaviour {
                     GameManager.GetInstance().GetGameData().data.total_packet = res["remain_packet"].ToInt();
                 }, (int errcode, string err) =>
                 {
-                    GameCtrl.GetInstance().OpenToastUI(err, "");
+                    GameCtrl.GetInstance().OpenToastUI(err);
                 });
             }
             AccelerateManager.GetInstance().isGetReceiveReward = false;
@@ -564,7 +564,7 @@ public class MainUI : MonoBehaviour {
 
             GameManager.GetInstance().energy--;
             SharedPreUtils.GetInstance().putInt("cur_energy", GameManager.GetInstance().energy);
-            EventBus.GetInstance().Emit("--refresh-energy--", null);
+            EventBus.GetInstance().Emit("--refresh-energy--");
             GameManager.GetInstance().score = 0;
             LeanTween.cancel(passImg.gameObject);
             LeanTween.moveX(passImg.gameObject, 0, 1).setOnComplete(() => {
@@ -597,18 +597,18 @@ public class MainUI : MonoBehaviour {
             {
                 //未达目标：分数清零，显示继续游戏重玩本关
                 GameManager.GetInstance().score = 0;
-                EventBus.GetInstance().Emit("--show-contentobj--", null);
+                EventBus.GetInstance().Emit("--show-contentobj--");
             }
         }
     }
 
     private void RefreshScore(object count) {
-        int c = (10 + ((int)count - 2) * 5)*(int)count;
-        GameManager.GetInstance().score += c;
+        int addScore = (10 + ((int)count - 2) * 5)*(int)count;
+        GameManager.GetInstance().score += addScore;
         curScoreText.text = GameManager.GetInstance().score.ToString();
         if (GameManager.GetInstance().isApprove)
         {
-            currentSelectTips.text = string.Format("{0} 星星 {1}", count, c);
+            currentSelectTips.text = string.Format("{0} 星星 {1}", count, addScore);
             currentSelectTips.gameObject.SetActive(true);
             if (LeanTween.isTweening(currentSelectTips.gameObject)) {
                 LeanTween.cancel(currentSelectTips.gameObject);
@@ -627,9 +627,9 @@ public class MainUI : MonoBehaviour {
     private void JumpTextNum(Text text, int curNum, int addNum, Action action)
     {
         int newNum = addNum + curNum;
-        float time = 1;
+        float duration = 1;
         LeanTween.cancel(text.gameObject);
-        LeanTween.value(text.gameObject, f => text.text = ((int)f).ToString(), curNum, newNum, time).setOnComplete(() =>
+        LeanTween.value(text.gameObject, f => text.text = ((int)f).ToString(), curNum, newNum, duration).setOnComplete(() =>
         {
             if (action != null)
             {
@@ -649,7 +649,7 @@ public class MainUI : MonoBehaviour {
 
             return;
         }
-        EventBus.GetInstance().Emit("--refresh-pass-cashout-tip--", null);
+        EventBus.GetInstance().Emit("--refresh-pass-cashout-tip--");
     }
 
     private void RefreshPassCashOutTip(object obj)
@@ -681,7 +681,7 @@ public class MainUI : MonoBehaviour {
             curLvScroll.size = 0;
             LeanTween.moveX(midLabs, 0, 1).setOnComplete(() => {
                 LeanTween.alpha(midLabs, 0, 1).setOnComplete(() => {
-                    midLabs.GetComponent<RectTransform>().anchoredPosition = new Vector2(1080, 0); ;
+                    midLabs.GetComponent<RectTransform>().anchoredPosition = new Vector2(1080, 0);
                     GameManager.GetInstance().CreateStarList();
                 });
             });
@@ -719,10 +719,10 @@ public class MainUI : MonoBehaviour {
                 break;
             }
             //创建GameData.Bubble
-            GameData.Bubble Bubble = new GameData.Bubble();
-            Bubble.index = i;
-            Bubble.downtime = gameData.config.bubbles[gameData.data.cur_bubble_count + i];
-            bubbleList.Add(Bubble);
+            GameData.Bubble bubble = new GameData.Bubble();
+            bubble.index = i;
+            bubble.downtime = gameData.config.bubbles[gameData.data.cur_bubble_count + i];
+            bubbleList.Add(bubble);
         }
         InvokeRepeating("RefreshBubbleTime", 0, 1);
     }
@@ -730,12 +730,12 @@ public class MainUI : MonoBehaviour {
     /// <summary>
     /// 刷新气泡的倒计时
     /// </summary>
-    /// <param name="obj"></param>
-    public void SetBubbleTime(RandomRewardBtn obj)
+    /// <param name="bubbleBtn"></param>
+    public void SetBubbleTime(RandomRewardBtn bubbleBtn)
     {
         for (int i = 0; i < bubbleArr.Length; i++)
         {
-            if (obj == bubbleArr[i])
+            if (bubbleBtn == bubbleArr[i])
             {
                 //这个应该是判断这是否是本局游戏还有几个气泡的事
                 if (gameData.config.bubbles.Count >= gameData.data.cur_bubble_count+ bubbleArr.Length)
@@ -828,7 +828,7 @@ public class MainUI : MonoBehaviour {
         //判断是否超过在线奖励上限
         if (gameData.data.cur_online_count >= gameData.config.online_max_limit)
         {
-            GameCtrl.GetInstance().OpenToastUI("在线奖励今日已领取完毕！", "");
+            GameCtrl.GetInstance().OpenToastUI("在线奖励今日已领取完毕！");
             return;
         }
         JSONObject param = new JSONObject();
@@ -878,7 +878,7 @@ public class MainUI : MonoBehaviour {
         }
         if (!GameManager.GetInstance().isApprove)
         {
-            EventBus.GetInstance().Emit("--refresh-pass-cashout-tip--", null);
+            EventBus.GetInstance().Emit("--refresh-pass-cashout-tip--");
         }
     }
 
@@ -909,7 +909,7 @@ public class MainUI : MonoBehaviour {
             }
             time = 300;
             SharedPreUtils.GetInstance().putInt("cur_energy", GameManager.GetInstance().energy);
-            EventBus.GetInstance().Emit("--refresh-energy--", null);
+            EventBus.GetInstance().Emit("--refresh-energy--");
 
             JSONObject data = new JSONObject();
             data.AddField("energy", GameManager.GetInstance().energy);

@@ -41,7 +41,7 @@ public class PassUI : MonoBehaviour
     {
         if (GameManager.GetInstance().isApprove)
         {
-            GameCtrl.GetInstance().OpenToastUI("系统未开启", "");
+            GameCtrl.GetInstance().OpenToastUI("系统未开启");
             return;
         }
 
@@ -71,12 +71,12 @@ public class PassUI : MonoBehaviour
         // The local store is written before the server patch, so the saved value changes even if
         // the request fails.
         SharedPreUtils.GetInstance().putInt("cur_energy", GameManager.GetInstance().energy);
-        EventBus.GetInstance().Emit("--refresh-energy--", null);
+        EventBus.GetInstance().Emit("--refresh-energy--");
 
         JSONObject json = new JSONObject();
         json.AddField("energy", GameManager.GetInstance().energy);
 
-        RequestUtils.GamePatch("game/patchData", json, null, null);
+        RequestUtils.GamePatch("game/patchData", json);
 
         GameCtrl.GetInstance().ClosePassUI();
     }
@@ -88,7 +88,7 @@ public class PassUI : MonoBehaviour
         // out-of-energy view (index 3).
         if (GameManager.GetInstance().energy == 0)
         {
-            EventBus.GetInstance().Emit("--show-contentobj--", null);
+            EventBus.GetInstance().Emit("--show-contentobj--");
             GameCtrl.GetInstance().ClosePassUI();
             GameCtrl.GetInstance().OpenPassUI(3);
             return;
@@ -97,7 +97,7 @@ public class PassUI : MonoBehaviour
         GameManager.GetInstance().energy--;
 
         SharedPreUtils.GetInstance().putInt("cur_energy", GameManager.GetInstance().energy);
-        EventBus.GetInstance().Emit("--refresh-energy--", null);
+        EventBus.GetInstance().Emit("--refresh-energy--");
 
         GameCtrl.GetInstance().ClosePassUI();
 
@@ -108,13 +108,13 @@ public class PassUI : MonoBehaviour
         JSONObject json = new JSONObject();
         json.AddField("energy",GameManager.GetInstance().energy);
 
-        RequestUtils.GamePatch("game/patchData", json, null, null);
+        RequestUtils.GamePatch("game/patchData", json);
 
 
         // On even levels a pass red packet (index 5) opens over the new game.
         if (GameManager.GetInstance().lv % 2 == 0)
         {
-            GameCtrl.GetInstance().OpenRedPacketUI(5, null);
+            GameCtrl.GetInstance().OpenRedPacketUI(5);
         }
     }
 

@@ -42,7 +42,7 @@ public class ReceiveCompleteUI : MonoBehaviour
         // moves up while the next interstitial loads.
         if (MySentManager.GetInstance().isReadyToShow(EnumClass.AdType.INTERSTITIAL) && GameManager.GetInstance().receiveIsShowInter)
         {
-            GameCtrl.GetInstance().CheckShowInsterAD("receive", null);
+            GameCtrl.GetInstance().CheckShowInsterAD("receive");
         }
         else
         {
@@ -88,14 +88,14 @@ public class ReceiveCompleteUI : MonoBehaviour
                     EffectsManager.GetInstance().PlayFlyEggOrCoin(transform.position, false, () =>
                     {
                         GameManager.GetInstance().PlayCoinNumTextJumpAnimation(price, false, () => { });
-                        EffectsManager.GetInstance().PlayAddCoinTextEffect(price, false, null);
+                        EffectsManager.GetInstance().PlayAddCoinTextEffect(price, false);
                     });
 
                     EventBus.GetInstance().Emit(EventDef.UPDATE_USER_REAL, GameManager.GetInstance().GetGameData().data.total_packet);
 
                 }, (int errcode, string err) =>
                 {
-                    GameCtrl.GetInstance().OpenToastUI(err, "");
+                    GameCtrl.GetInstance().OpenToastUI(err);
                 });
             }
 
@@ -111,14 +111,14 @@ public class ReceiveCompleteUI : MonoBehaviour
                     EffectsManager.GetInstance().PlayFlyEggOrCoin(transform.position, true, () =>
                     {
                         GameManager.GetInstance().PlayCoinNumTextJumpAnimation(fakePrice, true, () => { });
-                        EffectsManager.GetInstance().PlayAddCoinTextEffect(fakePrice, true, null);
+                        EffectsManager.GetInstance().PlayAddCoinTextEffect(fakePrice, true);
                     });
 
                     EventBus.GetInstance().Emit(EventDef.UPDATE_USER_FAKE, GameManager.GetInstance().GetGameData().data.fake_packet);
 
                 }, (int errcode, string err) =>
                 {
-                    GameCtrl.GetInstance().OpenToastUI(err, "");
+                    GameCtrl.GetInstance().OpenToastUI(err);
                 });
             }      
         }
@@ -130,14 +130,14 @@ public class ReceiveCompleteUI : MonoBehaviour
             EffectsManager.GetInstance().PlayFlyEggOrCoin(transform.position, true, () =>
             {
                 GameManager.GetInstance().PlayCoinNumTextJumpAnimation(fakePrice, true, () => { });
-                EffectsManager.GetInstance().PlayAddCoinTextEffect(fakePrice, true, null);
+                EffectsManager.GetInstance().PlayAddCoinTextEffect(fakePrice, true);
             });
 
             //播放飞气泡的效果
             EffectsManager.GetInstance().PlayFlyEggOrCoin(transform.position, false, () =>
             {
                 GameManager.GetInstance().PlayCoinNumTextJumpAnimation(price, false, () => { });
-                EffectsManager.GetInstance().PlayAddCoinTextEffect(price, false, null);
+                EffectsManager.GetInstance().PlayAddCoinTextEffect(price, false);
             });
 
             EventBus.GetInstance().Emit(EventDef.UPDATE_USER_REAL, GameManager.GetInstance().GetGameData().data.total_packet);
@@ -158,14 +158,14 @@ public class ReceiveCompleteUI : MonoBehaviour
     /// <summary>
     /// 初始化数量
     /// </summary>
-    public void Init(string jo,string fake,bool isVideo,System.Action action,bool isSpecial)
+    public void Init(string priceText,string fake,bool isVideo,System.Action action,bool isSpecial)
     {
         print("初始化Receive");
 
         isWatchVideo = isVideo;
         // int.Parse throws on non-numeric server text, which would abort Init before the callback
         // and amounts are set.
-        price = int.Parse(jo);
+        price = int.Parse(priceText);
         _aciton = action;
         fakePrice = int.Parse(fake);
         SpecialSet(isSpecial);

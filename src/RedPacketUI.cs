@@ -96,7 +96,7 @@ public class RedPacketUI : MonoBehaviour
             });
         }
 
-        MySentManager.GetInstance().HideFlowAd("");
+        MySentManager.GetInstance().HideFlowAd();
         
     }
 
@@ -147,6 +147,6 @@ public class RedPacketUI : MonoBehaviour
 
         GameManager.GetInstance().ShowInterAdByShowMainCount();
 
-        MySentManager.GetInstance().HideFlowAd("");
+        MySentManager.GetInstance().HideFlowAd();
     }
 }

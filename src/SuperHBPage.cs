@@ -20,13 +20,13 @@ public class SuperHBPage : MonoBehaviour
         {
             if(SuperHBManager.GetInstance().TodayIsGetSuperHB == 1)
             {
-                GameCtrl.GetInstance().OpenToastUI("超级红包已经领取，请明日再来!", "");
+                GameCtrl.GetInstance().OpenToastUI("超级红包已经领取，请明日再来!");
             }else
             {
                 // The video is offered only after the required number of videos has been watched.
                 if (SuperHBManager.GetInstance().cur_finish_count < SuperHBManager.GetInstance().count)
                 {
-                    GameCtrl.GetInstance().OpenToastUI("观看激励视频次数不够,请完成激励视频的观看!", "");
+                    GameCtrl.GetInstance().OpenToastUI("观看激励视频次数不够,请完成激励视频的观看!");
                 }
                 else
                 {
@@ -67,7 +67,7 @@ public class SuperHBPage : MonoBehaviour
 
     private void OnDisable()
     {
-        MySentManager.GetInstance().HideFlowAd("");
+        MySentManager.GetInstance().HideFlowAd();
     }
 
     void Refresh()

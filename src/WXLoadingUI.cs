@@ -32,7 +32,7 @@ public class WXLoadingUI : MonoBehaviour
             // accepts.
             if (!toggle.isOn)
             {
-                GameCtrl.GetInstance().OpenToastUI("请先同意隐私政策和用户协议", "");
+                GameCtrl.GetInstance().OpenToastUI("请先同意隐私政策和用户协议");
                 return;
             }
 

@@ -29,7 +29,7 @@ public class WindFallUI : MonoBehaviour
         EventBus.GetInstance().AddListener("--kwad-flow--", KwadFlow);
         if (MySentManager.GetInstance().isReadyToShow(EnumClass.AdType.INTERSTITIAL))
         {
-            GameCtrl.GetInstance().CheckShowInsterAD("receive", null);
+            GameCtrl.GetInstance().CheckShowInsterAD("receive");
         }
         else
         {
@@ -60,6 +60,6 @@ public class WindFallUI : MonoBehaviour
     {
         GameCtrl.GetInstance().OpenReceiveUI(num.ToString(), "0", false, null, true);
         GameCtrl.GetInstance().CloseWindFullUI();
-        MySentManager.GetInstance().HideFlowAd("");
+        MySentManager.GetInstance().HideFlowAd();
     }
 }
