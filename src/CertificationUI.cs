@@ -49,10 +49,10 @@ public class CertificationUI : MonoBehaviour
         json.AddField("id_card", numInput.text);
         RequestUtils.Request("user/realName", json, VerifySuccess, (code, msg) => VerifyFail(msg));
     }
-    void VerifyFail(string obj) { 
-        GameCtrl.GetInstance().OpenToastUI(obj);
+    void VerifyFail(string msg) { 
+        GameCtrl.GetInstance().OpenToastUI(msg);
     }
-    void VerifySuccess(JSONObject obj) {
+    void VerifySuccess(JSONObject data) {
         GameCtrl.GetInstance().CloseCerificationUI();
         
 

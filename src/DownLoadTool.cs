@@ -37,7 +37,7 @@ public class DownLoadTool: MonoBehaviour
             if (!File.Exists(GetSavePath(url + _suffix,_suffix)))
             {
                 CreatePath(Path.Combine(persistentPath, "DownLoadApk"));
-                StartCoroutine(DownLoadFileByUnityWebRequest(url,  _suffix, endAction,proAction));
+                StartCoroutine(DownLoadFileByWWW(url,  _suffix, endAction,proAction));
             }
             else
             {
@@ -52,25 +52,25 @@ public class DownLoadTool: MonoBehaviour
     }
 
 
-    IEnumerator DownLoadFileByUnityWebRequest(string url, string _suffix = "", Action<string> callback = null, Action<float> proAction = null)
+    IEnumerator DownLoadFileByWWW(string url, string _suffix = "", Action<string> callback = null, Action<float> proAction = null)
     {
-        WWW uwr = new WWW(url);
-        while (!uwr.isDone)
+        WWW www = new WWW(url);
+        while (!www.isDone)
         {
-            proAction?.Invoke(uwr.progress);
+            proAction?.Invoke(www.progress);
             yield return null;
         }
-        yield return uwr;
-        if (!string.IsNullOrEmpty(uwr.error))
+        yield return www;
+        if (!string.IsNullOrEmpty(www.error))
         {
-            Debug.LogError("DownLoad error: " + uwr.error);
+            Debug.LogError("DownLoad error: " + www.error);
             yield break;
         }
 
         if (url.Substring(0, 4) == "http")
         {
-            Debug.Log(GetSavePath(url + _suffix,""));
-            SaveAssets(GetSavePath(url + _suffix,_suffix), uwr.bytes);
+            Debug.Log(GetSavePath(url + _suffix));
+            SaveAssets(GetSavePath(url + _suffix,_suffix), www.bytes);
         }
         callback?.Invoke(GetSavePath(url + _suffix,_suffix));
     }
@@ -102,9 +102,9 @@ public class DownLoadTool: MonoBehaviour
     public static string GetFileName(string url)
     {
         //作用 ：用于获取文件名
-        string[] u1 = url.Split(new char[] { '.' });
-        string[] u2 = u1[u1.Length - 2].Split(new char[] { '/' });
-        return u2[u2.Length - 1];
+        string[] dotParts = url.Split('.');
+        string[] pathParts = dotParts[dotParts.Length - 2].Split('/');
+        return pathParts[pathParts.Length - 1];
     }
 
     static void CreatePath(string path)
@@ -123,7 +123,7 @@ public class DownLoadTool: MonoBehaviour
     public static string GetSuffix(string url)
     {
         //作用 ：用于获取后缀
-        string[] arr = url.Split(new char[]  { '.' });
+        string[] arr = url.Split('.');
         string suffix = arr[arr.Length - 1];
         return "apk";
     }

@@ -31,26 +31,26 @@ public class EcpmGroupBase
     public EcpmGroupBean getData(){
         if (data == null && EcpmDataMgr.instance != null)
         {
-            JSONObject child = null;
+            JSONObject groupJson = null;
             if (getAdType().Equals(EnumClass.AdType.REWARD_VIDEO.ToString()) && !Constant.IsNullStr(EcpmDataMgr.instance.rewardJson))
             {
-                child = new JSONObject(EcpmDataMgr.instance.rewardJson);
+                groupJson = new JSONObject(EcpmDataMgr.instance.rewardJson);
             }
             else if (getAdType().Equals(EnumClass.AdType.INTERSTITIAL.ToString()) && !Constant.IsNullStr(EcpmDataMgr.instance.instlJson))
             {
-                child = new JSONObject(EcpmDataMgr.instance.instlJson);
+                groupJson = new JSONObject(EcpmDataMgr.instance.instlJson);
             }
             else if (getAdType().Equals(EnumClass.AdType.NATIVE.ToString()) && !Constant.IsNullStr(EcpmDataMgr.instance.flowJson))
             {
-                child = new JSONObject(EcpmDataMgr.instance.flowJson);
+                groupJson = new JSONObject(EcpmDataMgr.instance.flowJson);
             }
-            if (child == null)
+            if (groupJson == null)
             {
                 data = null;
             }
             else
             {
-                data = JsonUtility.FromJson<EcpmGroupBean>(child.ToString());
+                data = JsonUtility.FromJson<EcpmGroupBean>(groupJson.ToString());
             }
         }
 

@@ -31,7 +31,7 @@ public class FlowAd : AdLoaderBase, IPlatfromFeed
         Debug.Log("Developer cleanView native....");
         ATNativeAd.Instance.cleanAdView(mPlacementId_FlowAd_all, anyThinkNativeAdView);
         // Other listeners react to the feed view being closed through this event.
-        EventBus.GetInstance().Emit("--kwad-close--", null);
+        EventBus.GetInstance().Emit("--kwad-close--");
     }
 
     /**
@@ -58,9 +58,9 @@ public class FlowAd : AdLoaderBase, IPlatfromFeed
 
         mPlacementId_FlowAd_all = MySentManager.GetInstance().GetFlowId();
         Dictionary<string, object> config = new Dictionary<string, object>();
-        ATSize bannerSize = new ATSize(Screen.width, 140);
+        ATSize adSize = new ATSize(Screen.width, 140);
         config.Add("AdaptiveHeight", "1");
-        config.Add(ATNativeAdLoadingExtra.kATNativeAdLoadingExtraNativeAdSizeStruct, bannerSize);
+        config.Add(ATNativeAdLoadingExtra.kATNativeAdLoadingExtraNativeAdSizeStruct, adSize);
         ATNativeAd.Instance.loadNativeAd(mPlacementId_FlowAd_all, config);
 
         TDAAManager.Event_Feed_LoadStartPost();
@@ -213,9 +213,9 @@ class ATNativeCallbackListener : ATNativeAdListener
 
         ADManager.GetInstance().SetFlowTraceUUID(Constant.GetTransId());
         // Network firm 28 raises its own event so listeners can handle that network separately.
-        if (callbackInfo.network_firm_id == 28)
+        if (callbackInfo.network_firm_id == (int)EnumClass.AdPlatfrom.kwad)
         {
-            EventBus.GetInstance().Emit("--kwad-flow--", null);
+            EventBus.GetInstance().Emit("--kwad-flow--");
         }
 
         TDAAManager.Event_Feed_ShowPost();

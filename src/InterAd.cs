@@ -17,11 +17,11 @@ public class InterAd : AdLoaderBase, IPlatfromFeed
     public bool AdvPlaIsRead()
     {
         bool ready = ATInterstitialAd.Instance.hasInterstitialAdReady(mPlacementId_Interad_all);
-        Debug.Log("Developer isReady interstitial...." + ready.ToString() + " " + mPlacementId_Interad_all);
+        Debug.Log("Developer isReady interstitial...." + ready + " " + mPlacementId_Interad_all);
 
         // Status is queried only for the log; readiness is decided by hasInterstitialAdReady.
-        string ret = ATInterstitialAd.Instance.checkAdStatus(mPlacementId_Interad_all);
-        Debug.Log("Developer checkAdStatus interstitial...." + ret + " " + mPlacementId_Interad_all);
+        string status = ATInterstitialAd.Instance.checkAdStatus(mPlacementId_Interad_all);
+        Debug.Log("Developer checkAdStatus interstitial...." + status + " " + mPlacementId_Interad_all);
 
         return ready;
     }

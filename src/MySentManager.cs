@@ -123,8 +123,8 @@ public class MySentManager:MonoBehaviour {
 	public string GetReqBaseBean() 
     {
 
-		 AndroidJavaObject _newObj = new AndroidJavaObject("com.talnetor.game.Unity.UnityBridge");
-         string reqBaseStr = _newObj.CallStatic<string>("getRequestBody");
+		 AndroidJavaObject bridge = new AndroidJavaObject("com.talnetor.game.Unity.UnityBridge");
+         string reqBaseStr = bridge.CallStatic<string>("getRequestBody");
 		return reqBaseStr;
 	}
 
@@ -139,8 +139,8 @@ public class MySentManager:MonoBehaviour {
 	public void SNCCShow (string mAdid, int adtypeid, double ecpm)
 	{	
         Debug.Log("X1 SNCCShow");
-		AndroidJavaObject _newObj = new AndroidJavaObject("com.talnetor.game.Unity.UnityBridge");
-		_newObj.CallStatic("SNCCShow", mAdid, adtypeid, ecpm);
+		AndroidJavaObject bridge = new AndroidJavaObject("com.talnetor.game.Unity.UnityBridge");
+		bridge.CallStatic("SNCCShow", mAdid, adtypeid, ecpm);
 	}
 
 	public void SNCCClick (string mAdid, int adtypeid)
@@ -253,8 +253,8 @@ public class MySentManager:MonoBehaviour {
 		jsonData.AddField("action_name", actionName);
 		jsonData.AddField("handler", handlerKey);
 		if (data!=null) {jsonData.AddField("params_data", data);}
-		AndroidJavaClass _androidObject = new AndroidJavaClass("com.talnetor.game.Unity.UnityBridge");
-		_androidObject.CallStatic("postMessage", jsonData.ToString());
+		AndroidJavaClass bridge = new AndroidJavaClass("com.talnetor.game.Unity.UnityBridge");
+		bridge.CallStatic("postMessage", jsonData.ToString());
 	}
 
 	public double GetNextVideoEcpm()
@@ -280,31 +280,31 @@ public class MySentManager:MonoBehaviour {
 			return;
         }
 
-        AdController.GetInstance().ShowRewardAd((JSONObject res1) => {
+        AdController.GetInstance().ShowRewardAd((JSONObject adResult) => {
             // Counters, the interval and the server report happen only for a fully watched video;
             // an unfinished one only logs and calls neither callback.
-            if (res1["is_complete"].b)
+            if (adResult["is_complete"].b)
             {
 				GameManager.GetInstance().isClickVideo = false;
 				GameManager.GetInstance().GetGameData().data.cur_ad_count++;
 				GameManager.GetInstance().GetGameData().data.ad_count++;
 				GameManager.GetInstance().SetWindFallTimeInterval();
 
-				JSONObject res = new JSONObject();
-                res.AddField("pos_type", data.HasField("pos") ? data["pos"].str : "pos_unknown");
+				JSONObject body = new JSONObject();
+                body.AddField("pos_type", data.HasField("pos") ? data["pos"].str : "pos_unknown");
                 // trace_id is slot_id directly followed by reward_trace_uuid with no separator,
                 // e.g. "123" + "abc" gives "123abc".
-                res.AddField("trace_id", ADManager.GetInstance().slot_id + ADManager.GetInstance().reward_trace_uuid);
-                res.AddField("platform", res1.HasField("sub_ad_platform") ? res1["sub_ad_platform"].str : "topon");
-                res.AddField("slotid", ADManager.GetInstance().slot_id);
+                body.AddField("trace_id", ADManager.GetInstance().slot_id + ADManager.GetInstance().reward_trace_uuid);
+                body.AddField("platform", adResult.HasField("sub_ad_platform") ? adResult["sub_ad_platform"].str : "topon");
+                body.AddField("slotid", ADManager.GetInstance().slot_id);
                 // eCPM is truncated toward zero, so 12.9 is sent as 12.
-                res.AddField("ecpm", (int)res1["ecpm"].ToFloat());
-                res.AddField ("black_box", GameManager.GetInstance ().GetGameData ().data.black_box);
+                body.AddField("ecpm", (int)adResult["ecpm"].ToFloat());
+                body.AddField ("black_box", GameManager.GetInstance ().GetGameData ().data.black_box);
                 // data must contain "pos": it is read here without the HasField check used for
                 // pos_type, and the route depends on it.
                 if (!Constant.ADVideoIsSpecial (data ["pos"].str)) {
                     PostRequest("ad/reward", 
-					    res, 
+					    body, 
 					    (json) => {
 						    // 200000 is success; 200007 means the daily video limit was hit and
 						    // sets the flag checked at the start of ADVideo.
@@ -325,13 +325,13 @@ public class MySentManager:MonoBehaviour {
 							    cbFail?.Invoke();
 						    }
 					    }, 
-					    (jo) => 
+					    (error) => 
 						{
 						    cbFail?.Invoke();
 					    });
                 } else if (data["pos"].str == "addenergy") {
                     PostRequest("ad/rewardItem", 
-					    res, 
+					    body, 
 					    (json) => {
 						    if (json["code"].i == 200000)
 						    {
@@ -350,15 +350,15 @@ public class MySentManager:MonoBehaviour {
 							    cbFail?.Invoke();
 						    }
 					    }, 
-					    (jo) => 
+					    (error) => 
 						{
 						    cbFail?.Invoke();
 					    });
                 } else {
                     // Only the rewardSuper route sends the current count from SuperHBManager.
-                    res.AddField ("count", SuperHBManager.GetInstance().count);
+                    body.AddField ("count", SuperHBManager.GetInstance().count);
                     PostRequest("ad/rewardSuper", 
-					    res, 
+					    body, 
 					    (json) => {
 						    if (json["code"].i == 200000)
 						    {
@@ -377,7 +377,7 @@ public class MySentManager:MonoBehaviour {
 							    cbFail?.Invoke();
 						    }
 					    }, 
-					    (jo) => 
+					    (error) => 
 						{
 						    cbFail?.Invoke();
 					    });
@@ -404,9 +404,9 @@ public class MySentManager:MonoBehaviour {
 	/// <param name="cbFail">Cb fail.</param>
 	public void ShowFullVideoAd(JSONObject data, Action cbComplete = null, Action<string> cbFail = null)
 	{
-		AdController.GetInstance().ShowFullScreenAd((JSONObject res1) => {
-			Debug.Log(res1.ToString());
-			if (res1["is_complete"].b)
+		AdController.GetInstance().ShowFullScreenAd((JSONObject adResult) => {
+			Debug.Log(adResult.ToString());
+			if (adResult["is_complete"].b)
             {
 				Debug.Log("全屏视频广告已看完(不是激励视频)");
                 cbComplete?.Invoke();
@@ -724,8 +724,8 @@ public class MySentManager:MonoBehaviour {
 		jsonData.AddField("route_path", url);
 		jsonData.AddField("handler", handlerKey);
 		if (data!=null) {jsonData.AddField("params_data", data);}
-		AndroidJavaClass _androidObject = new AndroidJavaClass("com.talnetor.game.Unity.UnityBridge");
-		_androidObject.CallStatic("postMessage", jsonData.ToString());
+		AndroidJavaClass bridge = new AndroidJavaClass("com.talnetor.game.Unity.UnityBridge");
+		bridge.CallStatic("postMessage", jsonData.ToString());
 	}
 		
 	public void LoadImageByURL(string url, Action<Sprite> onComplete)
@@ -737,7 +737,7 @@ public class MySentManager:MonoBehaviour {
 	{
 		// Time.time advances per frame, so the logged duration is rounded up to whole milliseconds
 		// at frame resolution.
-		float t = Time.time;
+		float startTime = Time.time;
 		UnityWebRequest unityWeb = new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET) {
 			downloadHandler = new DownloadHandlerTexture()
 		};
@@ -750,7 +750,7 @@ public class MySentManager:MonoBehaviour {
 				// failure.
 				if (unityWeb.responseCode == 200)
                 {
-					Debug.Log("LoadImage success, URL: " + url + ", used time: " + (Math.Ceiling((Time.time-t)*1000))+"ms");
+					Debug.Log("LoadImage success, URL: " + url + ", used time: " + (Math.Ceiling((Time.time-startTime)*1000))+"ms");
 					Texture2D texture = ((DownloadHandlerTexture)unityWeb.downloadHandler).texture;
 					// The sprite covers the whole texture with a centred pivot.
 					Sprite sp = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height),new Vector2(0.5f,0.5f));

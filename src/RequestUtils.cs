@@ -17,9 +17,9 @@ public class RequestUtils
     /// node. Any other code reaches cbFail with the server's "msg". A null or JSON-null response
     /// and a transport error both report code -1.
     /// </summary>
-    public static void Request(string uri, JSONObject d = null, Action<JSONObject> cbSuccess = null, Action<int, string> cbFail = null)
+    public static void Request(string uri, JSONObject data = null, Action<JSONObject> cbSuccess = null, Action<int, string> cbFail = null)
     {
-        MySentManager.GetInstance().PostRequest(uri, d, res =>
+        MySentManager.GetInstance().PostRequest(uri, data, res =>
         {
             if (res != null && !res.IsNull)
             {
@@ -211,7 +211,7 @@ public class RequestUtils
         AdEvent(url, json, res =>
         {
             Debug.Log(string.Format("AD111 event 广告类型{0}  事件类型{1} 唯一ID{2} 事件成功",ad_type,evt_type,json["trace_id"].ToString()));
-        }, (code, str) =>
+        }, (code, msg) =>
         {
             Debug.Log(string.Format("AD111 event {0}  {1} 唯一ID{2} 事件失败",ad_type,evt_type,json["trace_id"].ToString()));
         });
@@ -393,7 +393,7 @@ class riskCallback : AndroidJavaProxy
     /// </summary>
     private void callback(bool isRisk)
     {
-        Debug.Log("是否是作弊的" + isRisk.ToString());
+        Debug.Log("是否是作弊的" + isRisk);
         if (isRisk)
         {
             yichang.SetActive(true);

@@ -33,7 +33,7 @@ public class SuperHBManager
             // With count 5 and cur 3, this reads "2次".
             return String.Format("再观看<color=red>{0}次</color>激励视频可以激活超级红包!",(all_count - cur));
         }
-        return  String.Format("超级红包已经激活,快去领取吧!");
+        return  "超级红包已经激活,快去领取吧!";
     }
 
     public void SendAdSuper()

@@ -16,28 +16,28 @@ public class TDAAManager
     /// </summary>
     public static void EventPost(TDEventType type)
     {
-        JSONObject DataInfo = new JSONObject(MySentManager.GetInstance().GetReqBaseBean());
-        Debug.Log(DataInfo);
+        JSONObject requestInfoJson = new JSONObject(MySentManager.GetInstance().GetReqBaseBean());
+        Debug.Log(requestInfoJson);
 
-        string TdData = AnyThinkAds.ThirdParty.LitJson.JsonMapper.ToJson(new TDData()
+        string tdDataJson = AnyThinkAds.ThirdParty.LitJson.JsonMapper.ToJson(new TDData()
         {
           
-            appver = DataInfo.HasField("version_name") ? DataInfo["version_name"].str : "",
-            imei = DataInfo.HasField("imei") ? DataInfo["imei"].str : "",
-            imei2 = DataInfo.HasField("imei1") ? DataInfo["imei1"].str : "",
-            oaid = DataInfo.HasField("oaid") ? DataInfo["oaid"].str : "",
-            idfa = DataInfo.HasField("idfa") ? DataInfo["idfa"].str : "",
-            os = DataInfo.HasField("os") ? DataInfo["os"].str : "1",
-            osv = DataInfo.HasField("os_version") ? DataInfo["os_version"].str : "",
-            td_device_id = DataInfo.HasField("device_id") ? DataInfo["device_id"].str : "",
-            brand = DataInfo.HasField("brand") ? DataInfo["brand"].str : "",
-            is_r = DataInfo.HasField("is_r") ? DataInfo["is_r"].i.ToString() : "",
-            is_u = DataInfo.HasField("is_u") ? DataInfo["is_u"].i.ToString() : "",
-            is_s = DataInfo.HasField("is_s") ? DataInfo["is_s"].i.ToString() : "",
+            appver = requestInfoJson.HasField("version_name") ? requestInfoJson["version_name"].str : "",
+            imei = requestInfoJson.HasField("imei") ? requestInfoJson["imei"].str : "",
+            imei2 = requestInfoJson.HasField("imei1") ? requestInfoJson["imei1"].str : "",
+            oaid = requestInfoJson.HasField("oaid") ? requestInfoJson["oaid"].str : "",
+            idfa = requestInfoJson.HasField("idfa") ? requestInfoJson["idfa"].str : "",
+            os = requestInfoJson.HasField("os") ? requestInfoJson["os"].str : "1",
+            osv = requestInfoJson.HasField("os_version") ? requestInfoJson["os_version"].str : "",
+            td_device_id = requestInfoJson.HasField("device_id") ? requestInfoJson["device_id"].str : "",
+            brand = requestInfoJson.HasField("brand") ? requestInfoJson["brand"].str : "",
+            is_r = requestInfoJson.HasField("is_r") ? requestInfoJson["is_r"].i.ToString() : "",
+            is_u = requestInfoJson.HasField("is_u") ? requestInfoJson["is_u"].i.ToString() : "",
+            is_s = requestInfoJson.HasField("is_s") ? requestInfoJson["is_s"].i.ToString() : "",
 
         });
         // The event value is always 0 and the details travel as the JSON string.
-        TDSDK.CallStatic("onEvent", CoerceUpdate.GetActivity(), type.ToString(), 0d, TdData);
+        TDSDK.CallStatic("onEvent", CoerceUpdate.GetActivity(), type.ToString(), 0d, tdDataJson);
     }
 
     /// <summary>

@@ -39,11 +39,11 @@ public class UpdateVersionUI : MonoBehaviour
             Debug.Log("下载完成，准备安装");
             MySentManager.GetInstance().InstallApk(CoerceUpdate.GetActivity(), path);
         },
-        s =>
+        progress =>
         {
-            Debug.Log("下载进度 :"+s);
-            pro.text = Mathf.Floor(s * 100) + "%";
-            scrollbar.size = s;
+            Debug.Log("下载进度 :"+progress);
+            pro.text = Mathf.Floor(progress * 100) + "%";
+            scrollbar.size = progress;
         });
     }
 
