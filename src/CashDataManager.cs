@@ -26,12 +26,12 @@ public class CashDataManager
     //获取当前金额
     public float GetMoneyAmount()
     {
-        JSONObject res = GetCashData()["data"]["pay_fake_item"];
-        for (int i = 0; i < res.Count; i++)
+        JSONObject items = GetCashData()["data"]["pay_fake_item"];
+        for (int i = 0; i < items.Count; i++)
         {
-            if (index+1 == res[i]["id"].i)
+            if (index+1 == items[i]["id"].i)
             {
-                return res[i]["amount"].f;
+                return items[i]["amount"].f;
             }
         }
         return 0;
@@ -83,16 +83,16 @@ public class CashDataManager
 
         if (id != 1 && ratio.Count>0)
         {
-			int a = 0;
+			int tierLevels = 0;
             for (int i = 2; i <= id; i++)
             {
                 if (ratio[i-2] == 0) {
                     return countLv;
                 }
-				a=Mathf.CeilToInt(System.Convert.ToSingle(GetItemPacketById(i)) / (GameManager.GetInstance().GetGameData().data.firstEcpm *10)/ratio[i-2]*3);
-                countLv = countLv+a;
+				tierLevels=Mathf.CeilToInt(System.Convert.ToSingle(GetItemPacketById(i)) / (GameManager.GetInstance().GetGameData().data.firstEcpm *10)/ratio[i-2]*3);
+                countLv = countLv+tierLevels;
             }
-			Debug.Log(string.Format("第{0}个档位 对应关卡{1} 累计关卡{2}",id,a,countLv));
+			Debug.Log(string.Format("第{0}个档位 对应关卡{1} 累计关卡{2}",id,tierLevels,countLv));
         }
 
         return countLv;
@@ -100,12 +100,12 @@ public class CashDataManager
     //通过id获取支付物品信息
     private int GetItemPacketById(int id)
     {
-        JSONObject rewardedAds = GetCashData()["data"]["pay_fake_item"];
-        for (int i = 0; i < rewardedAds.Count; i++)
+        JSONObject items = GetCashData()["data"]["pay_fake_item"];
+        for (int i = 0; i < items.Count; i++)
         {
-            if (id == rewardedAds[i]["id"].i)
+            if (id == items[i]["id"].i)
             {
-                return (int)rewardedAds[i]["packet"].i;
+                return (int)items[i]["packet"].i;
             }
         }
         return 0;
@@ -114,12 +114,12 @@ public class CashDataManager
     public float GetItemAmountById(int id)
     {
         id++;
-        JSONObject rewardedAds = GetCashData()["data"]["pay_fake_item"];
-        for (int i = 0; i < rewardedAds.Count; i++)
+        JSONObject items = GetCashData()["data"]["pay_fake_item"];
+        for (int i = 0; i < items.Count; i++)
         {
-            if (id == rewardedAds[i]["id"].i)
+            if (id == items[i]["id"].i)
             {
-                return rewardedAds[i]["amount"].f;
+                return items[i]["amount"].f;
             }
         }
         return 0;

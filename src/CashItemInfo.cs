@@ -1,4 +1,5 @@
-using System; using UnityEngine;
+using System;
+using UnityEngine;
 
 /// <summary>
 /// 兑换项目信息

@@ -44,7 +44,7 @@ public class EffectsManager : MonoBehaviour
     /// <summary>
     /// 蛋扔出播放效果   飞金币
     /// </summary>
-    public void PlayFlyEggOrCoin(Vector3 v1, bool isCoin = false, System.Action OnComplete = null)
+    public void PlayFlyEggOrCoin(Vector3 startPos, bool isCoin = false, System.Action OnComplete = null)
     {
         // When isCoin is true a red icon is spawned, otherwise a gold one. The icon fades and
         // flies to the matching money icon in 1 second.
@@ -58,7 +58,7 @@ public class EffectsManager : MonoBehaviour
             temp = Instantiate(goldIcon, GameCtrl.GetInstance().canvas.transform);
         }
 
-        temp.transform.position = v1;
+        temp.transform.position = startPos;
         Constant.FadeOut(temp, 1).setEaseInOutSine();
         // The target position is read once, when the tween starts. If the money icon moves during
         // the flight, the tween does not follow it.
@@ -165,21 +165,21 @@ public class EffectsManager : MonoBehaviour
     /// <summary>
     /// 放出能量块
     /// </summary>
-    public void PlayEnergyReleaseAni(Vector3 sca)
+    public void PlayEnergyReleaseAni(Vector3 pos)
     {
         // The integer form of Random.Range excludes its upper bound, so 5 to 9 pieces are
         // released.
         int randomCout = UnityEngine.Random.Range(5, 10);
-        float tempX = sca.x;
+        float tempX = pos.x;
         float startX = tempX - 0.3f;
         float endX = tempX + 0.3f;
         for (int i = 0; i < randomCout; i++)
         {
             // Each piece gets an x within 0.3 of the given x, while y and z stay as passed. The
             // tilt is -5 to 5 degrees.
-            sca.x = UnityEngine.Random.Range(startX, endX);
-            Quaternion rotYes = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-5, 6));
-            GameObject tempEnergy = ObjectPool.instance.GetObject(energyObj, sca, rotYes, energyParentObj.transform);
+            pos.x = UnityEngine.Random.Range(startX, endX);
+            Quaternion rotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-5, 6));
+            GameObject tempEnergy = ObjectPool.instance.GetObject(energyObj, pos, rotation, energyParentObj.transform);
             // A Rigidbody is added every time an object is taken from the pool. The upward force
             // is a whole number from 100 to 199.
             tempEnergy.AddComponent<Rigidbody>();

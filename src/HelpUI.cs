@@ -149,11 +149,11 @@ public class HelpUI : MonoBehaviour {
 				helpInfoGroupBgBtn.gameObject.SetActive(false);
 				hand.SetActive(true);
                 // The target needs a RectTransform and an Image, or the following lines throw.
-                float width2      = continue_target.GetComponent<RectTransform>().sizeDelta.x; //矩形UI元素的宽
-                float height2     = continue_target.GetComponent<RectTransform>().sizeDelta.y; //矩形UI元素的高
+                float width      = continue_target.GetComponent<RectTransform>().sizeDelta.x; //矩形UI元素的宽
+                float height     = continue_target.GetComponent<RectTransform>().sizeDelta.y; //矩形UI元素的高
                 // This places the hand at the target's bottom-right corner: half the width to the
                 // right and half the height down from the pivot.
-                var   boundsPoint = continue_target.transform.TransformPoint(Vector3.right * width2 * .5f + Vector3.down * height2 * .5f);
+                var   boundsPoint = continue_target.transform.TransformPoint(Vector3.right * width * .5f + Vector3.down * height * .5f);
                 hand.transform.position = boundsPoint;
                 // The scale pulse repeats forever. CloseHand cancels it through LeanTween.cancel.
                 LeanTween.scale(hand, Vector3.one * 1.2f, 1.7f).setRepeat(-1);

@@ -47,11 +47,11 @@ public class ObjectPool : MonoBehaviour {
         //如果对象池中没有有效对象
         if (pool[go.name].Count == 0)
         {
-            GameObject _go = Instantiate(go, position, rotation, parent);
+            GameObject clone = Instantiate(go, position, rotation, parent);
             // The clone keeps the prefab's name so PutObject can find its queue; renaming it
             // breaks recycling.
-            _go.name = go.name;
-            return _go;
+            clone.name = go.name;
+            return clone;
         }
         
         //将返回的对象

@@ -92,12 +92,12 @@ public class StarDataManager
             return;
         }
 
-        Star aboveItem = GameManager.GetInstance().StarList[star.row + 1, star.col];
-        if (aboveItem == null || aboveItem.gameObject.tag != star.gameObject.tag)
+        Star belowItem = GameManager.GetInstance().StarList[star.row + 1, star.col];
+        if (belowItem == null || belowItem.gameObject.tag != star.gameObject.tag)
         {
             return;
         }
-        checkFourSides(aboveItem);
+        checkFourSides(belowItem);
     }
 
     //寻找左边
@@ -108,12 +108,12 @@ public class StarDataManager
             return;
         }
 
-        Star aboveItem = GameManager.GetInstance().StarList[star.row, star.col - 1];
-        if (aboveItem == null || aboveItem.gameObject.tag != star.gameObject.tag)
+        Star leftItem = GameManager.GetInstance().StarList[star.row, star.col - 1];
+        if (leftItem == null || leftItem.gameObject.tag != star.gameObject.tag)
         {
             return;
         }
-        checkFourSides(aboveItem);
+        checkFourSides(leftItem);
     }
 
     //寻找右边
@@ -124,12 +124,12 @@ public class StarDataManager
             return;
         }
 
-        Star aboveItem = GameManager.GetInstance().StarList[star.row, star.col + 1];
-        if (aboveItem == null || aboveItem.gameObject.tag != star.gameObject.tag)
+        Star rightItem = GameManager.GetInstance().StarList[star.row, star.col + 1];
+        if (rightItem == null || rightItem.gameObject.tag != star.gameObject.tag)
         {
             return;
         }
-        checkFourSides(aboveItem);
+        checkFourSides(rightItem);
     }
 
     /// <summary>

@@ -72,10 +72,10 @@ public class TurntableUI:MonoBehaviour {
         }
     }
 
-    void DoLottery(JSONObject json1)
+    void DoLottery(JSONObject result)
     {
-        json1.AddField("pos", Constant.GetWheelIndex(json1["reward"].ToInt()));
-        StartRun(json1);
+        result.AddField("pos", Constant.GetWheelIndex(result["reward"].ToInt()));
+        StartRun(result);
     }
 
     public void StartRun(JSONObject res = null)
